@@ -1,0 +1,17 @@
+namespace Melmedex.MaterialDesigner.Core.Commands{ 
+	// Auto generated entity writer
+	
+	/// <summary>
+	/// Generated writer for RemoveAllParametersCommand data entity.
+	/// </summary>
+	[System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
+	public class RemoveAllParametersCommandEntityWriter : RemoveAllParametersCommandEntityReader
+	{
+		private readonly global::Melmedex.Core.DataModel.ProjectSystem.Project _project;
+		
+		public RemoveAllParametersCommandEntityWriter(global::Melmedex.Core.DataModel.DataReference entityReference, global::Melmedex.Core.DataModel.ProjectSystem.Project project) : base(entityReference, project)
+		{
+			_project = project;
+		}
+	}
+}

@@ -1,0 +1,148 @@
+using System.CodeDom.Compiler;
+using Melmedex.Core.DataModel;
+using Melmedex.Core.DataModel.ProjectSystem;
+using Melmedex.Core.Commands;
+using Melmedex.Core.Collections;
+
+namespace Melmedex.MaterialDesigner.Core.Queries
+{
+    /// <summary>
+    /// This class allows invoking a query command named <see cref="Name">MaterialDesignerPropertyQuery</see>.
+    /// </summary>
+    [GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
+    public class MaterialDesignerPropertyQueryInvoker
+    {
+        // This field is used to hold the query argument values
+        private ArgumentDictionary _args = new ArgumentDictionary();
+        /// <summary>
+        /// The name of this query command <see cref="MaterialDesignerPropertyQueryInvoker"/>.
+        /// </summary>
+        public static string Name = "MaterialDesignerPropertyQuery";
+
+        /// <summary>
+        /// Invokes the script bound <see cref="MaterialDesignerPropertyQueryInvoker"/> query command asynchronously.
+        /// <para>
+        /// The arguments include:</para>
+        /// <list type="bullet">
+        /// <item>
+        /// <term>Properties DataReference (Out)</term>
+        /// <description>
+        /// </description>
+        /// </item>
+        /// </list>
+        /// </summary>
+        /// <param name="context">The <see cref="IQueryContext">query context</see> or <see cref="Project">project</see> which allow executing the  </param>
+        /// <param name="Container"></param>
+        /// <returns>
+        /// A <see cref="Output{T}">T:Melmedex.Core.Commands.Output`1</see> object representing parameter argument 'PropertiesEntity'. Use the <see cref="Output{T}.Get()">Get</see> method like this to get the value of the query output after it is returned:
+        /// <code>var output = invoker.InvokeAsync(context).Get();</code>
+        /// </returns>
+        public static Output<DataReference> InvokeAsync(IQueryContext context, DataContainerReference Container)
+        {
+            var invoker = new MaterialDesignerPropertyQueryInvoker();
+            invoker.SetContainer(Container);
+
+            var PropertiesEntity = new Output<DataReference>();
+            invoker.SetPropertiesEntity(PropertiesEntity);
+
+            context.InvokeAsync(Name, invoker._args);
+
+            return PropertiesEntity;
+        }
+
+        /// <summary>
+        /// Invokes the script bound <see cref="MaterialDesignerPropertyQueryInvoker" /> query command synchronously.
+        /// <para>
+        /// The arguments include:</para>
+        /// <list type="bullet">
+        /// <item>
+        /// <term>Properties DataReference (Out)</term>
+        /// <description>
+        /// </description>
+        /// </item>
+        /// </list>
+        /// Since the command is invoked synchronously, the return value is of type <see cref="DataReference" />.
+        /// </summary>
+        /// <param name="context">The <see cref="IQueryContext" /> query context</see> or <see cref="Project">project</see> which allow executing the  </param>
+        /// <param name="Container"></param>
+        /// <returns>
+        /// A T:Melmedex.Core.DataModel.DataReference value.
+        /// </returns>
+        public static DataReference InvokeAndWait(IQueryContext context, DataContainerReference Container)
+        {
+            var invoker = new MaterialDesignerPropertyQueryInvoker();
+            invoker.SetContainer(Container);
+
+            var PropertiesEntity = new Output<DataReference>();
+            invoker.SetPropertiesEntity(PropertiesEntity);
+
+            context.InvokeAsync(Name, invoker._args).Wait();
+
+            return PropertiesEntity.Get();
+        }
+
+        /// <summary>
+        /// Creates a new instance of <see cref="MaterialDesignerPropertyQueryInvoker"/> class.
+        /// </summary>
+        public static MaterialDesignerPropertyQueryInvoker Create()
+        {
+            return new MaterialDesignerPropertyQueryInvoker();
+        }
+
+        /// <summary>
+        /// Sets the value of argument Container.
+        /// </summary>
+        /// <returns>A reference to "this", so multiple mutators can be chained.</returns>
+        public MaterialDesignerPropertyQueryInvoker SetContainer(DataContainerReference Container)
+        {
+            _args["Container"] = Container;
+            return this;
+        }
+
+        // Not much point in creating a mutator method, since this is an output argument
+        /// <summary>
+        /// Sets the value of argument PropertiesEntity.
+        /// </summary>
+        public MaterialDesignerPropertyQueryInvoker SetPropertiesEntity(Output<DataReference> PropertiesEntity)
+        {
+            _args["PropertiesEntity"] = PropertiesEntity;
+            return this;
+        }
+
+        /// <summary>
+        /// Invokes the script bound <see cref="MaterialDesignerPropertyQueryInvoker" /> query command synchronously.
+        /// <para>
+        /// The arguments include:</para>
+        /// <list type="bullet">
+        /// <item>
+        /// <term>Properties DataReference (Out)</term>
+        /// <description>
+        /// </description>
+        /// </item>
+        /// </list>
+        /// </summary>
+        /// <param name="context">The <see cref="IQueryContext">query context</see> or <see cref="Project">project</see> which allow executing the  </param>
+        public void InvokeAndWait(IQueryContext context) 
+        { 
+            context.InvokeAsync(Name, _args).Wait();
+        }
+
+        /// <summary>
+        /// Invokes the script bound <see cref="MaterialDesignerPropertyQueryInvoker" /> query command asynchronously.
+        /// </summary>
+        /// <remarks>
+        /// Use this method only if you plan to populate argument values through
+        /// <see cref="CommandAsyncResult.SetValue{T}(string, T)"/> method as input/output
+        /// arguments. In all other cases, use
+        /// <see cref="InvokeAsync(Melmedex.Core.Commands.IQueryContext, Melmedex.Core.DataModel.ProjectSystem.DataContainerReference)"/>.
+        /// </remarks>
+        /// <param name="context">The <see cref="IQueryContext">query context</see> or <see cref="Project">project</see> which allow executing the  </param>
+        /// <returns>
+        /// A <see cref="CommandAsyncResult" /> object representing the asynchronous query execution that contains all query arguments.
+        /// </returns>
+        public CommandAsyncResult InvokeAsync(IQueryContext context)
+        {
+            return context.InvokeAsync(Name, _args);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melmedex.MaterialDesigner.Connector
+{
+    public interface IMDHelper : IHelper
+    {
+        void RefreshMaterials();
+    }
+}
