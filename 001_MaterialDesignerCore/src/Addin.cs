@@ -58,7 +58,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
         public void Execute(IFullContext context)
         {
-            DataReference dr = Addin.GetDataReferenceFromContainer(context, Container, to_id:"MaterialDesigner");
+            DataReference dr = Addin.GetDataReferenceFromContainer(context, Container, entityType:"MaterialDesigner");
 
             Addin.throwExceptionIfGeometryAppBusy(context, dr);
 
@@ -70,7 +70,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 Addins.Infrastructure.DataTransfer.TransferDataHelper.ReleaseDataConnection(context, upstreamConnection.Key, upstreamConnection.Value);
             }
 
-            Addin.CloseGeometryEditorIfOpen(context, dr, dirty_parameters:false);
+            Addin.CloseGeometryEditorIfOpen(context, dr, saveIfModified:false);
 
             Addin.clearExistingParameters(context, dr);
 
@@ -97,7 +97,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             DataReference dataReference = Addin.GetDataReferenceFromContainer(context, Container, "MaterialDesigner");
 
-            Addin.CloseGeometryEditorIfOpen(context, dataReference, dirty_parameters:false);
+            Addin.CloseGeometryEditorIfOpen(context, dataReference, saveIfModified:false);
 
             Addin.CleanUpMaterialDesignerCell(context, dataReference);
 

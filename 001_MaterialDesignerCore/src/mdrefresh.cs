@@ -58,7 +58,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     // Start the geometry editor
                     if (!isRunning)
                     {
-                        EditMD.InvokeAndWait(context, Container, false, "");
+                        EditMDInvoker.InvokeAndWait(context, Container, false, "");
                         if (!materialDesigner.IsRunning)
                         {
                             throw new UserReadableFailureException(Message.Format("RefreshFailed"));
@@ -92,7 +92,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                             case "EngineeringData":
                                 if (!isRunning)
                                 {
-                                    EditMD.InvokeAndWait(context, Container, false, "");
+                                    EditMDInvoker.InvokeAndWait(context, Container, false, "");
                                     if (!materialDesigner.IsRunning)
                                     {
                                         throw new UserReadableFailureException(Message.Format("RefreshFailed"));
@@ -156,7 +156,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 bool isSCRunning = DataModelHelper.GetProperty<bool>(context, materialDesignerObjectRef, "IsRunning");
                 if (!string.IsNullOrEmpty(geomPath) || isSCRunning)
                 {
-                    DataContainerReference masterReference = GetMasterComponentForContainerQuery.InvokeAndWait(context, Container);
+                    DataReference masterReference = GetMasterComponentForContainerQuery.InvokeAndWait(context, Container);
                     var componentState = GetComponentStateQuery.InvokeAndWait(context, masterReference).State;
                     if (componentState == State.UpToDate)
                     {

@@ -66,7 +66,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
         if (!md_already_running)
         {
-          EditMD.InvokeAndWait(context, Container, false, "");
+          EditMDInvoker.InvokeAndWait(context, Container, false, "");
         }
 
         //Run the calculator

@@ -33,7 +33,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public void Execute(Melmedex.Core.Commands.IFullContext context)
         {
 
-                Dictionary<string, DataReference> queryresult = GetParametersQuery.InvokeAndWait(context,mdDataObjRef.Container,Name);
+                Dictionary<string, DataReference> queryresult = MaterialDesignerParameterQueryInvoker.InvokeAndWait(context,mdDataObjRef.Container,Name);
 
                 if (queryresult.Count == 0)
                 {

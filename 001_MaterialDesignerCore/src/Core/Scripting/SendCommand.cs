@@ -82,7 +82,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
             else  // A transient edit session is needed to execute this script
             {
-                EditMD.InvokeAndWait(_context, _materialDesignerObjectRef.Container, false, "");
+                EditMDInvoker.InvokeAndWait(_context, _materialDesignerObjectRef.Container, false, "");
                 _closeEditor = true;
             }
         }

@@ -109,7 +109,7 @@ namespace Melmedex.MaterialDesigner.GUI
                 }
 
                 pathOfFileToBeEdited = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<String>(context.CommandContext, mdDataReference, "GeometryFilePath");                
-                Melmedex.MaterialDesigner.Core.Commands.EditMD.InvokeAndWait(context.CommandContext, containerRef, true, ""); 
+                Melmedex.MaterialDesigner.Core.Commands.EditMDInvoker.InvokeAndWait(context.CommandContext, containerRef, true, ""); 
 
                 // Update MD file
                 if (updateMD)
@@ -117,7 +117,7 @@ namespace Melmedex.MaterialDesigner.GUI
                     // Update Material Designer cell
                     if (upstreamModified)
                     {
-                        RefreshMD.InvokeAndWait(context.CommandContext, containerRef);
+                        RefreshMDInvoker.InvokeAndWait(context.CommandContext, containerRef);
                     }
                 }
 

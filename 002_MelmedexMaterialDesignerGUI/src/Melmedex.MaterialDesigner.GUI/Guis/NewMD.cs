@@ -57,8 +57,8 @@ namespace Melmedex.MaterialDesigner.GUI
 
                 Melmedex.MaterialDesigner.Core.Addin.SetGuiOperationContext(context);
 
-                Melmedex.MaterialDesigner.Core.Commands.EditMD.InvokeAndWait(context.CommandContext, containerRef, true, "");
-                RefreshMD.InvokeAndWait(context.CommandContext, containerRef);
+                Melmedex.MaterialDesigner.Core.Commands.EditMDInvoker.InvokeAndWait(context.CommandContext, containerRef, true, "");
+                RefreshMDInvoker.InvokeAndWait(context.CommandContext, containerRef);
                 Melmedex.MaterialDesigner.Core.Addin.SetSystemID(context.CommandContext, containerRef);
             }
         }

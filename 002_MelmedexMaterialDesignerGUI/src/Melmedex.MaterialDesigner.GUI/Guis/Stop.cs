@@ -31,7 +31,7 @@ namespace Melmedex.MaterialDesigner.GUI
             using (new StatusBarHelper(context.View as ProjectSchematic.View.ProjectSchematicView, ToString(), Message.Format("StoppingGeometryEditor")))
             {
                 Melmedex.MaterialDesigner.Core.Addin.SetGuiOperationContext(context);                
-                Melmedex.MaterialDesigner.Core.Commands.Stop.InvokeAndWait(context.CommandContext, container);
+                Melmedex.MaterialDesigner.Core.Commands.StopInvoker.InvokeAndWait(context.CommandContext, container);
             }
         }
 

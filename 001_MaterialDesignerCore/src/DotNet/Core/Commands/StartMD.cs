@@ -8,7 +8,7 @@ using Melmedex.Core.DataModel.DataObjects;
 using Melmedex.Core.DataModel.ProjectSystem;
 using Melmedex.Addins.Infrastructure.StaticHelpers;
 using Melviren.IPC.Remoting.Connection;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 
 using Melmedex.MaterialDesigner.Wrapper;
 

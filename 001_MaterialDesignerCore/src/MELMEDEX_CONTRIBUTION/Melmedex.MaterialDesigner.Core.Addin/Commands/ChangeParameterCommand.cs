@@ -86,7 +86,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
 
             // find connected params with the same name
-            var entityReference = Queries.GetParametersQuery.InvokeAndWait(context, MaterialDesignerDataRef.Container, ParameterName);
+            var entityReference = Queries.MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, ParameterName);
             if (entityReference.Count != 1)
                 return;
 

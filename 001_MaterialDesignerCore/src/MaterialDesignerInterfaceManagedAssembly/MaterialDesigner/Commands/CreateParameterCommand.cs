@@ -49,7 +49,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public void Execute( IFullContext context )
         {
             // Failsafe mechanism for duplicates
-            var dict = GetParametersQuery.InvokeAndWait(context, MaterialDesignerDataRef.Container, Name);
+            var dict = MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, Name);
 
             if (dict.ContainsKey(Name))
             {

@@ -56,7 +56,7 @@ namespace Melmedex.MaterialDesigner.Core
 				if ( IsOptimized ) {
 					bool md2 = Addin.IsSCInAddinMode(context, container);
 					if (md2) {
-						EditMD.InvokeAndWait(context, container, IsInteractive, "");
+						EditMDInvoker.InvokeAndWait(context, container, IsInteractive, "");
 					}
                 }
             }
@@ -92,10 +92,10 @@ namespace Melmedex.MaterialDesigner.Core
 					Addin.IsSCInAddinMode(context, container);
 					Exit.InvokeAndWait(context, container);
 					if (!finished || LeaveEditorOpen) {
-						EditMD.InvokeAndWait(context, container, IsInteractive, "" );
+						EditMDInvoker.InvokeAndWait(context, container, IsInteractive, "" );
 					}
 				} else if ( LeaveEditorOpen ) {
-					EditMD.InvokeAndWait(context, container, true, "");
+					EditMDInvoker.InvokeAndWait(context, container, true, "");
 				}
             }
 		}

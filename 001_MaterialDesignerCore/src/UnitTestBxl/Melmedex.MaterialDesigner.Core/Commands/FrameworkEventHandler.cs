@@ -308,7 +308,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             string version = Melmedex.Utilities.ApplicationConfiguration.DefaultConfiguration.VersionInfo.VersionString;
 
             //Use the preference query to see if temp directory has been set
-            string prefValue = GetPreferenceValueQuery.InvokeAndWait(e.Context, "ProjectTemporaryFilesFolder");
+            string prefValue = GetPreferenceValueQuery.InvokeAndWait(e.Context, "ProjectTemporaryFilesFolder") as string;
             
             foreach (DataContainerReference dataContainerReference in e.Context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner"))
             {

@@ -7,6 +7,7 @@ using Melmedex.Core.DataModel.ProjectSystem;
 using Melmedex.Core.DataSpecs;
 using Melmedex.MaterialDesigner.Core;
 using Melmedex.Addins.Infrastructure.StaticHelpers;
+using StaticHelpers = Melmedex.Addins.Infrastructure.StaticHelpers;
 using Melmedex.Addins.Infrastructure;
 using Melmedex.ParameterManager.Queries;
 using Melmedex.Core.Commands.Standard;

@@ -35,6 +35,9 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
         [Spec(ExposureLevel.Hidden, usage: SpecUsage.Presentation)]
         public DataReference EngineeringDataTransfer;
 
+        [Spec(ExposureLevel.Hidden, usage: SpecUsage.Presentation)]
+        public DataReference GeomFileReference;
+
         [Spec(ExposureLevel.Hidden, usage: SpecUsage.Presentation, access: SpecAccess.ReadOnly)]
         public string _geometryFileRelativePath;//path relative to project file
 

@@ -17,7 +17,7 @@ using Melmedex.Core.ProgressMonitoring;
 using Melmedex.MaterialDesigner.Core.DataModel;
 using Melmedex.ParameterManager.Commands;
 using Melmedex.Utilities;
-using Melmedex.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using StaticHelpers = Melmedex.Addins.Infrastructure.StaticHelpers;
 
 namespace Melmedex.MaterialDesigner.Core.Commands
@@ -70,7 +70,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 			Addin.throwExceptionIfGeometryAppBusy(context, sourceMaterialDesignerDataObjectRef);
 			//Create new container
 			Output<DataContainerReference> result = new Output<DataContainerReference>();
-			CreateMD.InvokeAndWait(context, Name, null, AllSystemProperties, result);
+			CreateMDInvoker.InvokeAndWait(context, Name, null, AllSystemProperties, result);
 			if (result != null)
 			{
 				CreatedContainer.Set(result.Get());

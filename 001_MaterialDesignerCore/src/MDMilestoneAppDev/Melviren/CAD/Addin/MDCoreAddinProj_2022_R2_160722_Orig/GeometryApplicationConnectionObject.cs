@@ -1,4 +1,4 @@
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using Melviren.IPC.Remoting.Server;
 using Melmedex.MaterialDesigner.Wrapper;
 using Melmedex.MaterialDesigner.Core.DataModel;

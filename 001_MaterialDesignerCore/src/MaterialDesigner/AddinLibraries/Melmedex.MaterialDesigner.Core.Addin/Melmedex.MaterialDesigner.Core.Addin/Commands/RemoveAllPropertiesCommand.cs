@@ -31,8 +31,8 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context"></param>
         public void Execute(IFullContext context)
         {
-            Dictionary<string, DataReference> parameters = Queries.GetParametersQuery.InvokeAndWait(context,
-                                    mdDataObjRef.Container);
+            Dictionary<string, DataReference> parameters = Queries.MaterialDesignerParameterQueryInvoker.InvokeAndWait(context,
+                                    mdDataObjRef.Container, null);
             foreach (KeyValuePair<string, DataReference> parameter in parameters)
             {
                 RemoveParameterCommand.InvokeAndWait(context, mdDataObjRef, parameter.Key);

@@ -8,6 +8,7 @@ using Melmedex.Core.Tasking;
 
 namespace Melmedex.MaterialDesigner.Core.Commands
 {
+  using DataModel = global::Melmedex.Core.DataModel;
   ///<summary>
   /// Invoker for command RefreshMD.
   ///</summary>

@@ -9,7 +9,7 @@ using Melmedex.Core;
 using Melmedex.ProjectSchematic;
 using Melmedex.ProjectSchematic.Queries;
 using Melmedex.UI;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using Melmedex.MaterialDesigner.Wrapper;
 using Melmedex.Addins.Infrastructure.StaticHelpers;
 using Melmedex.Core.Events;
@@ -29,7 +29,7 @@ using Melviren.IPC.Remoting.Common;
 
 namespace Melmedex.MaterialDesigner.Core.Commands
 {
-    public class MaterialDesignerCallbackHelper : MarshalByRefObject, Melviren.SpaceClaim.RemoteItf.ISpaceClaimCallbackHelper, IMDCallbackHelper
+    public class MaterialDesignerCallbackHelper : MarshalByRefObject, ISpaceClaimCallbackHelper, IMDCallbackHelper
     {
         private IFullContext _commandContext = null;
         private DataReference _mdRef = null;
@@ -259,7 +259,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             int unitType = -1;  //Default Units
             string accessType = _inputParamAccessType;
 
-            var pdRef = CreateParameterCommand.InvokeAndWait(_commandContext, _mdRef, parameterName, accessType, parameterValue, dimensionType, unitType);
+            var pdRef = CreateParameterInvoker.InvokeAndWait(_commandContext, _mdRef, parameterName, accessType, parameterValue, dimensionType, unitType, null, null, null);
             if (pdRef != null)
             {
                 _parametersCreatedDuringSCSession.Add(pdRef);
@@ -281,7 +281,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             DataReference dr = Addin.GetDataReferenceFromContainer(_commandContext, _mdRef.Container, "MaterialDesigner");
             int objectState = DataModelHelper.GetProperty<int>(_commandContext, dr, "ObjectState");
 
-            ChangeParameterCommand.InvokeAndWait(_commandContext, _mdRef, parameterName, parameterValue, dimensionType, unitType, accessType);
+            ChangeParameterInvoker.InvokeAndWait(_commandContext, _mdRef, parameterName, parameterValue, dimensionType, unitType, accessType);
 
             DataModelHelper.SetProperty<bool>(_commandContext, _mdRef, "AreParametersOutOfDate", false);
 
@@ -406,7 +406,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public void onRefreshInput()
         {
             // Called from addin when geometry is refreshed and now we have to give control back to workbench.
-            RefreshMD.InvokeAndWait(_commandContext, _mdRef.Container);
+            RefreshMDInvoker.InvokeAndWait(_commandContext, _mdRef.Container);
         }
         public bool DoesNeedRefresh()
         {
@@ -521,7 +521,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             string filePath = DataModelHelper.GetProperty<string>(_commandContext, _mdRef, "GeometryFilePath");
             if (!File.Exists(filePath))
             {
-                ResetMD.InvokeAndWait(_commandContext, _mdRef.Container);
+                ResetMDInvoker.InvokeAndWait(_commandContext, _mdRef.Container);
             }
             // if Exit() has been executed before, there is no need to call Exit again otherwise double exit may happens.
             if (isExitCommand == false)
@@ -568,8 +568,8 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             int unitType = -1;  //Default Units
             string accessType = "eGeometryParameterOutput";
 
-            var pdRef =  CreateParameterCommand.InvokeAndWait(_commandContext, _mdRef, parameterName, accessType,
-                parameterValue, dimensionType, unitType);
+            var pdRef =  CreateParameterInvoker.InvokeAndWait(_commandContext, _mdRef, parameterName, accessType,
+                parameterValue, dimensionType, unitType, null, null, null);
             if (pdRef != null)
             {
                 _parametersCreatedDuringSCSession.Add(pdRef);
@@ -585,7 +585,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             DataReference dr = Addin.GetDataReferenceFromContainer(_commandContext, _mdRef.Container, "MaterialDesigner");
             int objectState = DataModelHelper.GetProperty<int>(_commandContext, dr, "ObjectState");
 
-            ChangeParameterCommand.InvokeAndWait(_commandContext, _mdRef, parameterName, parameterValue, dimensionType, unitType, accessType);
+            ChangeParameterInvoker.InvokeAndWait(_commandContext, _mdRef, parameterName, parameterValue, dimensionType, unitType, accessType);
         }
 
         public void onOutputParameterRemoved(string parameterName)

@@ -16,7 +16,7 @@ using Melmedex.Core.DataModel;
 using Melmedex.Core.Preference.Queries;
 using Melmedex.Addins.Infrastructure.StaticHelpers;
 using Melmedex.Core.DataModel.DataObjects;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using Melmedex.Core.DataModel.ProjectSystem;
 using Melmedex.MaterialDesigner.Core.Commands;
 

@@ -58,7 +58,7 @@ using Melmedex.MaterialDesigner.Core.Queries;
 using System.Reflection;
 using Melviren.Common.Utilities;
 using Melviren.ParameterManager;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using Melviren.WBDBMigrate;
 using System.Threading;
 using Melviren.ComponentSystem.Interop;
@@ -76,7 +76,7 @@ namespace Melmedex.MaterialDesigner.Core
             internal static Melmedex.Common.Interop.DSPartMgr.IPmPlugInMgr _PlugInMgr = null;  // plugin manager object.  one per process
             internal static DesignPointUpdateManager _dpUpdateMgr = null;  // object for design point update manager
             internal static Dictionary<Guid, ISpaceClaimHelper> _SpaceClaimHelpers;            
-            internal static Dictionary<Guid, Melviren.SpaceClaim.RemoteItf.ISpaceClaimCallbackHelper> _SCCallbackHelpers;            
+            internal static Dictionary<Guid, ISpaceClaimCallbackHelper> _SCCallbackHelpers;            
             internal static Dictionary<string, Utilities.Pair<DataReference, string>> unclaimedRepairedFiles = new Dictionary<string, Utilities.Pair<DataReference, string>>();
             internal static IFullContext _commandContext = null;
             internal static IProtectedContext RootContext = null;
@@ -125,6 +125,7 @@ namespace Melmedex.MaterialDesigner.Core
                 throw;
             }
 
+            PreferenceSystemCreator.Register(Preferences.PreferenceDefinition.PreferenceSystemName, Preferences.PreferenceDefinition.Define);
             LoadPreferencesCommand.InvokeAndWait(context.CommandManager.RootContext, "MDPreferences");
             _prefHandler = new Melmedex.Addins.Infrastructure.Preferences.PreferenceHandler();
             string MDModuleRoot = Melmedex.Utilities.ApplicationConfiguration.DefaultConfiguration.GetModuleRoot("Addins/MaterialDesigner");
@@ -315,7 +316,7 @@ namespace Melmedex.MaterialDesigner.Core
                 foreach (DataContainerReference mdContainerReference in context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner"))
                 {
                     string filePath = ResolveTargetFilePath(context.CommandContext, mdContainerReference, null);
-                    Melmedex.MaterialDesigner.Core.Commands.Save.InvokeAndWait(context.CommandContext, mdContainerReference, filePath);
+                    Melmedex.MaterialDesigner.Core.Commands.SaveInvoker.InvokeAndWait(context.CommandContext, mdContainerReference, filePath);
                 }
             }
         }
@@ -396,7 +397,7 @@ namespace Melmedex.MaterialDesigner.Core
                     if (!ApplicationConfiguration.DefaultConfiguration.IsUnix)
                     {
                         object objMgmr = MiniCom.MelvirenCoCreateInstance(typeof(DSPlugInMgr), IntPtr.Zero);
-                        StaticHelper._PlugInMgr = Marshal.GetObjectForIUnknown(objMgmr) as IPmPlugInMgr;
+                        StaticHelper._PlugInMgr = Marshal.GetObjectForIUnknown((IntPtr)objMgmr) as IPmPlugInMgr;
                     }
                 }
                 catch (Exception)
@@ -1119,7 +1120,7 @@ namespace Melmedex.MaterialDesigner.Core
         // Update Parameters. We need to invalidate the Parameters if any parameter fails.
         internal static ParameterUpdateResult PushParametersToGeometryEditor(IFullContext context, DataReference mdDataObjectRef)
         {
-            Dictionary<string, DataReference> updatedParameters = GetParametersQuery.InvokeAndWait(context, mdDataObjectRef.Container, null);
+            Dictionary<string, DataReference> updatedParameters = MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, mdDataObjectRef.Container, null);
             Dictionary<string, double> newParams = new Dictionary<string, double>();
             int curidx = 0;
             int unitInt = 0;
@@ -1188,7 +1189,7 @@ namespace Melmedex.MaterialDesigner.Core
             DataModelHelper.SetProperty(context, mdDataObjectRef, "AreParametersOutOfDate", false);
             // Wait while parameters are still being changed
             Thread.Sleep(250);
-            RemoveAllParametersCommand.InvokeAndWait(context, mdDataObjectRef);
+            RemoveAllParametersInvoker.InvokeAndWait(context, mdDataObjectRef);
             Thread.Sleep(250);
         }
 

@@ -3,7 +3,7 @@ using Melmedex.Core.DataModel;
 using Melmedex.Core.DataModel.DataObjects;
 using Melmedex.Core.DataSpecs;
 using Melmedex.MaterialDesigner.Wrapper;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 using System;
 
 namespace Melmedex.MaterialDesigner.Core.DataModel

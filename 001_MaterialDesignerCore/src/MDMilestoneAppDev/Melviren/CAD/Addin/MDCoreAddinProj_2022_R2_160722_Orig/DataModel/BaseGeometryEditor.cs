@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Melmedex.Core.Commands;
 using Melmedex.Core.DataModel;
-using Melviren.SpaceClaim.RemoteItf;
+using Melmedex.MaterialDesigner.Connector;
 
 
 namespace Melmedex.MaterialDesigner.Core.DataModel
