@@ -23,6 +23,11 @@ namespace MaterialDesigner.Tests
             foreach (var name in new[] { "CreateMD", "EditMD", "UpdateMD", "RefreshMD", "DeleteMD", "ResetMD", "ChangeParameter", "MaterialDesignerDataStatusQuery", "GetEnvironmentVariablesForRsmDpUpdate" })
                 Assert.True(workbench.CommandManager.IsRegistered(name), name);
 
+            Assert.Contains("scdoc", workbench.FileTypes.Get("GeometryFileType").Extensions);
+            Assert.Equal(true, Melmedex.Core.Preference.Queries.GetPreferenceValueQuery.InvokeAndWait(workbench.CommandManager.RootContext, "MaterialDesignerMyBoolean"));
+            var migration = (Melmedex.Core.Persistence.Migration.EntityPropertyValueProjectMigrationHandler)System.Linq.Enumerable.Single(workbench.Migrations.Handlers);
+            Assert.Equal("CADImportParameterType_Independent", migration.Migrate("GeometryImportParameters", "True"));
+
             var environment = Melmedex.MaterialDesigner.Core.Commands.GetEnvironmentVariablesForRsmDpUpdateInvoker.InvokeAndWait(workbench.CommandManager.RootContext, null);
             Assert.Equal(new[] { "WBDEBUG" }, environment);
 

@@ -57,10 +57,11 @@ namespace Melmedex.Core.Addins
     /// <summary>What the host hands an add-in that it loads.</summary>
     public class AddinLoadContext
     {
-        public AddinLoadContext(CommandManager commandManager, FileTypeRepository fileTypes, MigrationManager migrations, AddinManager addins)
+        public AddinLoadContext(CommandManager commandManager, FileTypeRepository fileTypes, MigrationManager migrations, AddinManager addins, TemplateRepository templates)
         {
-            CommandManager = commandManager; FileTypeRepository = fileTypes; MigrationManager = migrations; AddinManager = addins;
+            CommandManager = commandManager; FileTypeRepository = fileTypes; MigrationManager = migrations; AddinManager = addins; TemplateRepository = templates;
         }
+        public TemplateRepository TemplateRepository { get; private set; }
         public CommandManager CommandManager { get; private set; }
         public FileTypeRepository FileTypeRepository { get; private set; }
         public MigrationManager MigrationManager { get; private set; }

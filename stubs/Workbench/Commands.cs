@@ -170,11 +170,11 @@ namespace Melmedex.Core.Commands
         public void InvokeMethodAndWait(DataReference entity, string methodName, ArgumentDictionary arguments)
         {
             var target = Project.GetObject(entity);
-            var method = target.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().All(p => p.ParameterType == typeof(IFullContext) || arguments.ContainsKey(p.Name)));
             if (method == null)
-                throw new CommandException("The entity '" + entity + "' has no method '" + methodName + "'.");
-            var values = method.GetParameters().Select(p => p.ParameterType == typeof(IFullContext) ? this :
-                arguments.ContainsKey(p.Name) ? CommandManager.ConvertArgument(arguments[p.Name], p.ParameterType) : null).ToArray();
+                throw new CommandException("The entity '" + entity + "' has no method '" + methodName + "' that takes these arguments.");
+            var values = method.GetParameters().Select(p => p.ParameterType == typeof(IFullContext) ? this : CommandManager.ConvertArgument(arguments[p.Name], p.ParameterType)).ToArray();
             try { method.Invoke(target, values); }
             catch (TargetInvocationException ex) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
         }

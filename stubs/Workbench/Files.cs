@@ -506,6 +506,18 @@ namespace Melmedex.Addins.Infrastructure.DataTransfer
             return TransferDataObject;
         }
 
+        /// <summary>The entity method that a consumer invokes to connect; the new key is handed back in ConnectionKey.</summary>
+        public void AcquireDataConnection(DataReference Entity, string DataType, Output<Guid> ConnectionKey)
+        {
+            ConnectionKey.Set(AcquireDataConnection(DataType));
+        }
+
+        /// <summary>The entity method that a consumer invokes to take the data of its connection.</summary>
+        public void RetrieveData(DataReference Entity, Guid ConnectionKey, Output<DataReference> Data)
+        {
+            Data.Set(RetrieveConnectedData(ConnectionKey));
+        }
+
         internal DataReference RetrieveConnectedData(Guid connectionKey)
         {
             if (!DataConnections.ContainsKey(connectionKey))

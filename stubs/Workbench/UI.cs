@@ -35,12 +35,28 @@ namespace Melmedex.UI.Views
         public Dictionary<Melmedex.Core.DataModel.ProjectSystem.DataContainerReference, List<Melmedex.ProjectSchematic.Coordinate>> CoordinateMap { get; } =
             new Dictionary<Melmedex.Core.DataModel.ProjectSystem.DataContainerReference, List<Melmedex.ProjectSchematic.Coordinate>>();
 
+        /// <summary>The selected items of the type.</summary>
+        public Selection<T> GetSelection<T>()
+        {
+            return new Selection<T>(_selection.OfType<T>().ToList());
+        }
+
         /// <summary>The selected item of the type, when exactly one is selected; else the default.</summary>
         public T GetSingleUISelection<T>()
         {
             var matching = _selection.OfType<T>().ToList();
             return matching.Count == 1 ? matching[0] : default(T);
         }
+    }
+}
+
+namespace Melmedex.UI.Views
+{
+    /// <summary>The items of one type selected in a view.</summary>
+    public class Selection<T>
+    {
+        public Selection(IEnumerable<T> items) { Items = items; }
+        public IEnumerable<T> Items { get; private set; }
     }
 }
 
@@ -53,7 +69,26 @@ namespace Melmedex.UI
 
     public class Workspace
     {
+        private readonly Dictionary<string, string> _status = new Dictionary<string, string>();
+
         public FrameWindow FrameWindow { get; } = new FrameWindow();
+
+        /// <summary>The status bar's texts standing now, by the source that set them.</summary>
+        public IReadOnlyDictionary<string, string> Status { get { return _status; } }
+
+        /// <summary>Every status text set, in order, for the host to print (and clear).</summary>
+        public List<string> StatusLog { get; } = new List<string>();
+
+        public void SetStatus(string source, string message, Toolkit.Image icon)
+        {
+            _status[source] = message;
+            StatusLog.Add(message);
+        }
+
+        public void ClearStatus(string source)
+        {
+            _status.Remove(source);
+        }
     }
 
     /// <summary>What a GUI operation is handed when it runs.</summary>
@@ -65,6 +100,7 @@ namespace Melmedex.UI
         }
         public IFullContext CommandContext { get; private set; }
         public IQueryContext QueryContext { get { return CommandContext; } }
+        public Melmedex.Core.DataModel.ProjectSystem.Project Project { get { return CommandContext.Project; } }
         public Views.View View { get; private set; }
         public Workspace Workspace { get; private set; }
     }
@@ -106,6 +142,12 @@ namespace Melmedex.UI
         public static UIManager Instance { get; } = new UIManager();
         public static bool IsRunningInteractively { get { return false; } }
         public GuiOperationContext Context { get; set; }
+
+        /// <summary>The host's one workspace.</summary>
+        public Workspace Workspace { get; } = new Workspace();
+
+        /// <summary>The main window: the workspace's frame window.</summary>
+        public object MainWindow { get { return Workspace.FrameWindow; } }
 
         public void InvokeOperation(Type operation)
         {
