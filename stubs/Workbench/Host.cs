@@ -21,7 +21,7 @@ using Melmedex.ProjectSchematic.Queries;
 namespace Melmedex.Host
 {
     /// <summary>A session of the host: its project, its registries and the add-ins it has loaded.</summary>
-    public class Workbench
+    public partial class Workbench
     {
         private readonly List<AddinBase> _addins = new List<AddinBase>();
 
@@ -135,53 +135,90 @@ namespace Melmedex.Host
             PrintOutputs(command);
         }
 
-        /// <summary>The host's own calls: what a user does on the schematic.</summary>
+        /// <summary>The host's own calls, what a user does on the schematic: each a method marked [HostCall].</summary>
         private void RunHostCall(string name, ArgumentDictionary args)
         {
-            switch (name)
+            var method = GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .FirstOrDefault(m => m.GetCustomAttribute<HostCallAttribute>()?.Name == name);
+            if (method == null)
+                throw new CommandException("The host has no call '" + name + "'.");
+            try
             {
-                case "project-files":
-                    Project.FileManager.ProjectFilesDirectoryPath = (string)args["Path"];
-                    break;
-                case "create-system":
-                    var system = CreateSystem((string)args["Template"], args.ContainsKey("Name") ? (string)args["Name"] : null);
-                    Output.WriteLine("  System = " + Project.GetProperty(system, "DisplayText") + " (" + system.DataIdentifier.Name + ")");
-                    break;
-                case "systems":
-                    foreach (var each in Systems())
-                        Output.WriteLine("  " + Project.GetProperty(each, "DisplayText") + " (" + each.DataIdentifier.Name + "): " +
-                            string.Join(", ", Cells(each).Select(c => Project.GetProperty(c, "DisplayText") + " " + Format(Project.GetProperty(c, "DataContainer")))));
-                    break;
-                case "status":
-                    var state = GetComponentStateQuery.InvokeAndWait(CommandManager.RootContext, Cell(args["Cell"]));
-                    Output.WriteLine("  State = " + state.State + " (" + (int)state.State + ")" + (string.IsNullOrEmpty(state.QuickHelpId) ? "" : ", " + state.QuickHelpId));
-                    break;
-                case "properties":
-                    foreach (var property in CellProperties(Cell(args["Cell"])).OrderBy(p => p.Key))
-                        Output.WriteLine("  " + property.Key + " = " + Format(property.Value));
-                    break;
-                case "attributes":
-                    Output.WriteLine("  Attributes = " + Format(Project.GetProperty((DataReference)args["System"], "Attributes")));
-                    break;
-                case "connect":
-                    Connect(Cell(args["Source"]), Cell(args["Target"]), true);
-                    break;
-                case "disconnect":
-                    Connect(Cell(args["Source"]), Cell(args["Target"]), false);
-                    break;
-                case "reset":
-                    ResetCell(Cell(args["Cell"]));
-                    break;
-                case "delete-system":
-                    DeleteSystem((DataReference)args["System"]);
-                    break;
-                case "duplicate-system":
-                    var copy = DuplicateSystem((DataReference)args["System"], args.ContainsKey("Name") ? (string)args["Name"] : null);
-                    Output.WriteLine("  System = " + Project.GetProperty(copy, "DisplayText") + " (" + copy.DataIdentifier.Name + ")");
-                    break;
-                default:
-                    throw new CommandException("The host has no call '" + name + "'.");
+                method.Invoke(this, new object[] { args });
             }
+            catch (TargetInvocationException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+            }
+        }
+
+        /// <summary>An argument of a host call, which the call needs.</summary>
+        private static T Arg<T>(ArgumentDictionary args, string name)
+        {
+            object value;
+            if (!args.TryGetValue(name, out value))
+                throw new CommandException("The call requires the argument '" + name + "'.");
+            return (T)CommandManager.ConvertArgument(value, typeof(T));
+        }
+
+        private static string OptionalArg(ArgumentDictionary args, string name)
+        {
+            object value;
+            return args.TryGetValue(name, out value) ? (string)value : null;
+        }
+
+        [HostCall("project-files")]
+        private void ProjectFiles(ArgumentDictionary args) { Project.FileManager.ProjectFilesDirectoryPath = Arg<string>(args, "Path"); }
+
+        [HostCall("create-system")]
+        private void CreateSystemCall(ArgumentDictionary args)
+        {
+            var system = CreateSystem(Arg<string>(args, "Template"), OptionalArg(args, "Name"));
+            Output.WriteLine("  System = " + Project.GetProperty(system, "DisplayText") + " (" + system.DataIdentifier.Name + ")");
+        }
+
+        [HostCall("systems")]
+        private void SystemsCall(ArgumentDictionary args)
+        {
+            foreach (var each in Systems())
+                Output.WriteLine("  " + Project.GetProperty(each, "DisplayText") + " (" + each.DataIdentifier.Name + "): " +
+                    string.Join(", ", Cells(each).Select(c => Project.GetProperty(c, "DisplayText") + " " + Format(Project.GetProperty(c, "DataContainer")))));
+        }
+
+        [HostCall("status")]
+        private void StatusCall(ArgumentDictionary args)
+        {
+            var state = GetComponentStateQuery.InvokeAndWait(CommandManager.RootContext, Cell(args["Cell"]));
+            Output.WriteLine("  State = " + state.State + " (" + (int)state.State + ")" + (string.IsNullOrEmpty(state.QuickHelpId) ? "" : ", " + state.QuickHelpId));
+        }
+
+        [HostCall("properties")]
+        private void PropertiesCall(ArgumentDictionary args)
+        {
+            foreach (var property in CellProperties(Cell(args["Cell"])).OrderBy(p => p.Key))
+                Output.WriteLine("  " + property.Key + " = " + Format(property.Value));
+        }
+
+        [HostCall("attributes")]
+        private void AttributesCall(ArgumentDictionary args) { Output.WriteLine("  Attributes = " + Format(Project.GetProperty(Arg<DataReference>(args, "System"), "Attributes"))); }
+
+        [HostCall("connect")]
+        private void ConnectCall(ArgumentDictionary args) { Connect(Cell(args["Source"]), Cell(args["Target"]), true); }
+
+        [HostCall("disconnect")]
+        private void DisconnectCall(ArgumentDictionary args) { Connect(Cell(args["Source"]), Cell(args["Target"]), false); }
+
+        [HostCall("reset")]
+        private void ResetCall(ArgumentDictionary args) { ResetCell(Cell(args["Cell"])); }
+
+        [HostCall("delete-system")]
+        private void DeleteSystemCall(ArgumentDictionary args) { DeleteSystem(Arg<DataReference>(args, "System")); }
+
+        [HostCall("duplicate-system")]
+        private void DuplicateSystemCall(ArgumentDictionary args)
+        {
+            var copy = DuplicateSystem(Arg<DataReference>(args, "System"), OptionalArg(args, "Name"));
+            Output.WriteLine("  System = " + Project.GetProperty(copy, "DisplayText") + " (" + copy.DataIdentifier.Name + ")");
         }
 
         /// <summary>Creates a system from a registered system template, as dropping it on the schematic does:
@@ -362,7 +399,7 @@ namespace Melmedex.Host
             return cell;
         }
 
-        private static DataReference Cell(object value)
+        internal static DataReference Cell(object value)
         {
             var cell = value as DataReference;
             if (cell == null || cell.Type != "Component")
@@ -429,6 +466,14 @@ namespace Melmedex.Host
         {
             return Regex.Matches(line, "(?:[^\\s\"]+|\"[^\"]*\")+").Cast<Match>().Select(m => m.Value).ToList();
         }
+    }
+
+    /// <summary>Marks a method of the host as the journal call of that name.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal class HostCallAttribute : Attribute
+    {
+        public HostCallAttribute(string name) { Name = name; }
+        public string Name { get; private set; }
     }
 
     /// <summary>A cell named in the journal: the host's calls take the cell, commands its container.</summary>
