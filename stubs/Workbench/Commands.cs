@@ -192,6 +192,7 @@ namespace Melmedex.Core.Commands
         {
             var previous = CurrentContext.Current;
             CurrentContext.Current = this;
+            Project.CommandStarted();
             try
             {
                 if (command is ICommand)
@@ -201,7 +202,11 @@ namespace Melmedex.Core.Commands
                 return new CommandAsyncResult(null);
             }
             catch (Exception ex) { return new CommandAsyncResult(ex); }
-            finally { CurrentContext.Current = previous; }
+            finally
+            {
+                CurrentContext.Current = previous;
+                Project.CommandEnded();
+            }
         }
         public IDisposable ContainerWriteLock(DataContainerReference container) { return Project.Lock(container); }
         public IDisposable ContainerReadLock(DataContainerReference container) { return Project.Lock(container); }

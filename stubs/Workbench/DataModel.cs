@@ -206,6 +206,44 @@ namespace Melmedex.Core.DataModel.ProjectSystem
                 entry.Objects[key] = held;
         }
 
+        public bool IsSessionContainer(DataContainerReference container) { return Entry(container).Session; }
+        public string GetContainerKey(DataContainerReference container) { return Entry(container).Objects.Keys.First(); }
+
+        /// <summary>Puts a container read from a project file back, under its saved reference.</summary>
+        public DataContainerReference RestoreContainer(IDataContainer container, string referenceName, string name, string key, long outputsLastGenerated, bool significantData)
+        {
+            var reference = new DataContainerReference(referenceName, container.Type);
+            _containers[reference] = new ContainerEntry { Name = name, Type = container.Type, OutputsLastGenerated = outputsLastGenerated, SignificantData = significantData };
+            _containers[reference].Objects[key] = container;
+            var objects = container as DataObjectContainer;
+            if (objects != null)
+                objects.Attach(this, reference);
+            int number;
+            if (int.TryParse(referenceName.Split(' ').Last(), out number))
+                _next = Math.Max(_next, number);
+            return reference;
+        }
+
+        /// <summary>Takes every container out of the project but the session's.</summary>
+        public void Clear()
+        {
+            foreach (var container in _containers.Where(p => !p.Value.Session).Select(p => p.Key).ToList())
+                RemoveContainer(container);
+        }
+
+        public DataContainerReference FindContainer(string referenceName, string type)
+        {
+            return _containers.Keys.FirstOrDefault(c => c.Name == referenceName) ?? new DataContainerReference(referenceName, type);
+        }
+
+        /// <summary>The reference of the entity that a project file names, else a reference to no entity.</summary>
+        public DataReference FindReference(string containerName, string type, string name, int id)
+        {
+            var container = _containers.Keys.FirstOrDefault(c => c.Name == containerName);
+            var found = container == null ? null : AllDataObjects(container).FirstOrDefault(o => o.Id == id && o.IdentifierName == name);
+            return found != null ? found.DataReference : new DataReference(container, new DataIdentifier(type, name, id), type);
+        }
+
         public bool HasStaticContainer(string key) { return _static.ContainsKey(key); }
         public DataContainerReference GetStaticContainer(string key) { return _static[key]; }
         public bool HasContainer(DataContainerReference container) { return container != null && _containers.ContainsKey(container); }
@@ -271,11 +309,33 @@ namespace Melmedex.Core.DataModel.ProjectSystem
 
         public object GetProperty(DataReference reference, string name) { return GetObject(reference).GetProperty(name); }
 
+        private readonly List<EntityModifiedEventArgs> _modifications = new List<EntityModifiedEventArgs>();
+        private int _commandDepth;
+
+        /// <summary>Sets a property through the data model. The change is told when no command runs, else when the outermost command ends.</summary>
         public void SetProperty(DataReference reference, string name, object value)
         {
             GetObject(reference).SetProperty(name, value);
-            if (EntityModified != null)
-                EntityModified(this, new EntityModifiedEventArgs(reference, name));
+            _modifications.Add(new EntityModifiedEventArgs(reference, name));
+            if (_commandDepth == 0)
+                TellModifications();
+        }
+
+        internal void CommandStarted() { _commandDepth++; }
+
+        internal void CommandEnded()
+        {
+            if (--_commandDepth == 0)
+                TellModifications();
+        }
+
+        private void TellModifications()
+        {
+            var modifications = _modifications.ToList();
+            _modifications.Clear();
+            foreach (var modification in modifications)
+                if (EntityModified != null)
+                    EntityModified(this, modification);
         }
 
         public Dictionary<string, object> GetProperties(DataReference reference) { return GetObject(reference).GetProperties(); }
@@ -347,7 +407,7 @@ namespace Melmedex.Core.DataModel.DataObjects
         public void AddDataObject(DataObject dataObject) { if (!_objects.Contains(dataObject)) _objects.Add(dataObject); }
         public void RemoveDataObject(DataObject dataObject) { _objects.Remove(dataObject); }
         public IEnumerable<DataObject> GetAllDataObjects() { return _objects.ToList(); }
-        public DataObject GetDataObject(Tuple<string, string> typeNamePair) { return _objects.FirstOrDefault(o => o.TypeName == typeNamePair.Item1 && o.Name == typeNamePair.Item2); }
+        public DataObject GetDataObject(Tuple<string, string> typeNamePair) { return _objects.FirstOrDefault(o => o.TypeName == typeNamePair.Item1 && o.IdentifierName == typeNamePair.Item2); }
         public IEnumerable<T> GetDataObjectsByType<T>() where T : DataObject { return _objects.OfType<T>().ToList(); }
     }
 
@@ -365,6 +425,9 @@ namespace Melmedex.Core.DataModel.DataObjects
             var entity = GetType().GetCustomAttribute<DataEntityAttribute>();
             TypeName = typeName ?? (entity != null ? entity.Name : GetType().Name);
             Name = name;
+            IdentifierName = name;
+            for (int n = 2; container.GetDataObject(Tuple.Create(TypeName, IdentifierName)) != null; n++)
+                IdentifierName = name + " " + n;
             Id = ++_nextId;
             Container = container;
             container.AddDataObject(this);
@@ -373,12 +436,44 @@ namespace Melmedex.Core.DataModel.DataObjects
         /// <summary>Tells apart objects of one type and name.</summary>
         public int Id { get; private set; }
 
+        /// <summary>The name that identifies the object among those of its type in its container: its name, numbered
+        /// when the container holds another of that type and name.</summary>
+        public string IdentifierName { get; private set; }
+
+        /// <summary>The properties held in the object's bag.</summary>
+        public IEnumerable<KeyValuePair<string, object>> BagProperties { get { return _bag.ToList(); } }
+
+        /// <summary>An object read from a project file: made by its (name, container) constructor where it has one.</summary>
+        public static DataObject Restore(Type type, string name, string identifierName, string typeName, int id, DataObjectContainer container)
+        {
+            DataObject dataObject;
+            if (type == typeof(DataObject))
+                dataObject = new DataObject(name, container, typeName);
+            else if (type.GetConstructor(new[] { typeof(string), typeof(DataObjectContainer) }) != null)
+                dataObject = (DataObject)Activator.CreateInstance(type, name, container);
+            else
+            {
+                dataObject = (DataObject)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+                dataObject._bag = new Dictionary<string, object>();
+                dataObject.Name = name;
+                dataObject.Container = container;
+                container.AddDataObject(dataObject);
+            }
+            dataObject.TypeName = typeName;
+            dataObject.IdentifierName = identifierName;
+            dataObject.Id = id;
+            dataObject._reference = null;
+            _nextId = Math.Max(_nextId, id);
+            return dataObject;
+        }
+
         /// <summary>A copy of the object, with its members and properties, added to another container.</summary>
         public DataObject CopyTo(DataObjectContainer container)
         {
             var copy = (DataObject)MemberwiseClone();
             copy._bag = new Dictionary<string, object>(_bag);
             copy.Id = ++_nextId;
+            copy._reference = null;
             copy.Container = container;
             container.AddDataObject(copy);
             return copy;
@@ -387,9 +482,17 @@ namespace Melmedex.Core.DataModel.DataObjects
         public string Name { get; private set; }
         public string TypeName { get; private set; }
         public DataObjectContainer Container { get; private set; }
+        private DataReference _reference;
+
+        /// <summary>The object's one reference, so that references to one entity are one object.</summary>
         public DataReference DataReference
         {
-            get { return new DataReference(Container.ContainerReference, new DataIdentifier(TypeName, Name, Id), TypeName) { Project = Container.Project }; }
+            get
+            {
+                if (_reference == null || !Equals(_reference.Container, Container.ContainerReference) || _reference.Project != Container.Project)
+                    _reference = new DataReference(Container.ContainerReference, new DataIdentifier(TypeName, IdentifierName, Id), TypeName) { Project = Container.Project };
+                return _reference;
+            }
         }
         public DataReference GetDataReference() { return DataReference; }
         public string TypeString { get { return TypeName; } }

@@ -37,8 +37,16 @@ namespace Melmedex.Host
             Gui = new Melmedex.UI.GuiRegistry();
             CommandManager.AddinManager = Addins;
             Project.FileManager.FileTypeRepository = FileTypes;
-            Project.FileManager.ProjectFilesDirectoryPath = Environment.GetEnvironmentVariable("WORKBENCH_PROJECT_FILES")
-                ?? Path.Combine(Path.GetTempPath(), "Workbench_" + System.Diagnostics.Process.GetCurrentProcess().Id, "project_files");
+            SessionFolder = Path.Combine(Path.GetTempPath(), "Workbench_" + System.Diagnostics.Process.GetCurrentProcess().Id);
+            Project.FileManager.ProjectFilesDirectoryPath = Environment.GetEnvironmentVariable("WORKBENCH_PROJECT_FILES") ?? Path.Combine(SessionFolder, "project_files");
+
+            Project.EntityModified += TellEntityModified;
+            EventManager.FrameworkInstance.Published += e =>
+            {
+                var message = e as StandardMessageEvent;
+                if (message != null)
+                    Output.WriteLine("  message " + message.MessageType + " (" + message.Source + "): " + message.Summary.Split('\n')[0]);
+            };
 
             // The host's own Engineering Data cell
             CommandManager.Register(typeof(Melmedex.EngineeringData.CreateEngineeringData));
@@ -54,6 +62,9 @@ namespace Melmedex.Host
         public MigrationManager Migrations { get; private set; }
         public AddinManager Addins { get; private set; }
         public TemplateRepository Templates { get; private set; }
+
+        /// <summary>The session's own folder, where relative paths of the journal's project calls lead.</summary>
+        public string SessionFolder { get; private set; }
         public Melmedex.UI.GuiRegistry Gui { get; private set; }
 
         /// <summary>Loads an add-in assembly: creates each add-in class it holds and loads it.</summary>
@@ -245,6 +256,7 @@ namespace Melmedex.Host
 
             var context = CommandManager.RootContext;
             FrameworkEvents.Instance.OnSystemFullyCreated(new FrameworkEventArgs(context, new StandardDataEvent("SystemFullyCreated", new Dictionary<string, object> { { "System", system } })));
+            TellCoordinateMapChanged();
             return system;
         }
 
@@ -320,6 +332,7 @@ namespace Melmedex.Host
             schematic.RemoveDataObject(Project.GetObject(system));
             foreach (var container in containers)
                 Project.RemoveContainer(container);
+            TellCoordinateMapChanged();
         }
 
         /// <summary>Duplicates a system: each cell's duplicate command (else its creating command) makes the copy's container.</summary>
@@ -502,6 +515,8 @@ namespace Melmedex.Host
                 workbench.LoadAddinAssembly(addin);
             using (var journal = new StreamReader(journals[0]))
                 workbench.RunJournal(journal);
+            workbench.Exit();
+            workbench.ExitSession();
             workbench.UnloadAll();
             return 0;
         }

@@ -1,5 +1,6 @@
 // Stand-in for the Workbench framework's parameter manager: project parameters bound to an entity's property,
-// the parameter adapters that add-ins create for them, and the design-point table of input parameter values.
+// the parameter adapters that add-ins create for them, and the design-point table of input parameter values
+// with each design point's directory (dp0, dp1, ...).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +64,8 @@ namespace Melmedex.Core.DataModel.DataObjects
 
     public partial class DataObjectContainer
     {
-        public DataObject GetDataObject(DataReference reference) { return GetDataObject(reference.DataIdentifier.GetTypeNamePair()); }
+        /// <summary>The object that the reference names (objects of one type and name told apart by their id), else null.</summary>
+        public DataObject GetDataObject(DataReference reference) { return _objects.FirstOrDefault(o => o.DataReference.Equals(reference)); }
 
         public void DeleteDataObject(DataObject dataObject) { RemoveDataObject(dataObject); }
     }
@@ -92,7 +94,8 @@ namespace Melmedex.ParameterManager
 {
     /// <summary>The host's parameters and design points, kept in a host-owned container of the project.
     /// A parameter ("Parameter", named P1, P2...) is bound to one property of one entity ("Entity", "PropertyName");
-    /// a design point ("DesignPoint", named 0, 1...) holds the expression of each input parameter ("ParameterValues").</summary>
+    /// a design point ("DesignPoint", named 0, 1...) holds the expression of each input parameter ("ParameterValues"),
+    /// its directory ("DirectoryName": dp0, dp1...) and whether its files are kept after its update ("Retain").</summary>
     internal static class ParameterTable
     {
         private const string ContainerType = "ParameterManager";
@@ -107,6 +110,7 @@ namespace Melmedex.ParameterManager
             var designPoint = new DataObject("0", container, "DesignPoint");
             designPoint.SetProperty("DirectoryName", "dp0");
             designPoint.SetProperty("IsActive", true);
+            designPoint.SetProperty("Retain", true);
             designPoint.SetProperty("ParameterValues", new Dictionary<string, string>());
             return container;
         }
@@ -155,6 +159,48 @@ namespace Melmedex.ParameterManager
                 foreach (var designPoint in DesignPoints(project))
                     Values(designPoint)[name] = (string)parameter.GetProperty("Expression");
             return parameter;
+        }
+
+        /// <summary>Adds a design point (the next number, directory dp and that number) holding the active design point's
+        /// input values, with the given ones (by parameter name) in their place.</summary>
+        public static DataObject AddDesignPoint(Project project, IDictionary<string, string> inputValues, bool retain)
+        {
+            var values = new Dictionary<string, string>(Values(ActiveDesignPoint(project)));
+            foreach (var input in inputValues)
+            {
+                if (!values.ContainsKey(input.Key))
+                    throw new ArgumentException("The project has no input parameter '" + input.Key + "'.");
+                Quantity.Parse(input.Value);
+                values[input.Key] = input.Value;
+            }
+            int number = DesignPoints(project).Count();
+            var designPoint = new DataObject(number.ToString(), Container(project), "DesignPoint");
+            designPoint.SetProperty("DirectoryName", "dp" + number);
+            designPoint.SetProperty("IsActive", false);
+            designPoint.SetProperty("Retain", retain);
+            designPoint.SetProperty("ParameterValues", values);
+            return designPoint;
+        }
+
+        /// <summary>Makes the design point the active one: each input parameter takes its value there.</summary>
+        public static void Activate(Project project, DataObject designPoint)
+        {
+            foreach (var each in DesignPoints(project))
+                each.SetProperty("IsActive", each == designPoint);
+            var container = Container(project);
+            foreach (var value in Values(designPoint))
+                SetInput(project, container.GetDataObject(Tuple.Create("Parameter", value.Key)), value.Value);
+        }
+
+        /// <summary>An input parameter of the active design point takes the value, and so does the entity's property it is bound to.</summary>
+        public static void SetInput(Project project, DataObject parameter, string expression)
+        {
+            var value = Quantity.Parse(expression);
+            parameter.SetProperty("Expression", expression);
+            parameter.SetProperty("Value", value);
+            var entity = parameter.GetProperty("Entity") as DataReference;
+            if (entity != null)
+                project.SetProperty(entity, (string)parameter.GetProperty("PropertyName"), value);
         }
 
         public static Dictionary<string, string> Values(DataObject designPoint)
@@ -248,15 +294,10 @@ namespace Melmedex.ParameterManager.Commands
             var parameterObject = project.GetObject(parameter);
             if ((bool)parameterObject.GetProperty("IsOutput"))
                 throw new InvalidOperationException("The parameter '" + parameterObject.Name + "' is an output parameter: it takes no value.");
-            var value = Quantity.Parse(expression);
+            Quantity.Parse(expression);
             ParameterTable.Values(designPointObject)[parameterObject.Name] = expression;
-            if (!(bool)designPointObject.GetProperty("IsActive"))
-                return;
-            parameterObject.SetProperty("Expression", expression);
-            parameterObject.SetProperty("Value", value);
-            var entity = parameterObject.GetProperty("Entity") as DataReference;
-            if (entity != null)
-                project.SetProperty(entity, (string)parameterObject.GetProperty("PropertyName"), value);
+            if ((bool)designPointObject.GetProperty("IsActive"))
+                ParameterTable.SetInput(project, parameterObject, expression);
         }
     }
 }

@@ -1,7 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Serialization.Formatters;
 using Melmedex.MaterialDesigner.Connector;
 
 namespace Melmedex.MaterialDesigner.Wrapper
@@ -16,6 +21,8 @@ namespace Melmedex.MaterialDesigner.Wrapper
         /// How long to wait for SpaceClaim to publish its connector
         /// </summary>
         public static TimeSpan ConnectTimeout = TimeSpan.FromSeconds(60);
+
+        private static IpcChannel _callbackChannel;
 
         private readonly IMDHelper _helper;
 
@@ -49,14 +56,58 @@ namespace Melmedex.MaterialDesigner.Wrapper
             if (!string.IsNullOrEmpty(filePath))
                 arguments += " \"" + filePath + "\"";
 
+            RegisterCallbackChannel();
             var startInfo = new ProcessStartInfo(exePath, arguments) { UseShellExecute = false };
-            using (Process process = Process.Start(startInfo))
+            Process process = Process.Start(startInfo);
+            IMDHelper helper = JoinConnector(process, channelName, callback);
+            if (helper == null)
             {
-                if (!process.WaitForExit((int)ConnectTimeout.TotalMilliseconds))
-                {
+                if (!process.HasExited)
                     process.Kill();
+                return null;
+            }
+            return new MaterialDesignerHelper(helper);
+        }
+
+        /// <summary>
+        /// The channel on which SpaceClaim calls back into this process (once a process).
+        /// </summary>
+        private static void RegisterCallbackChannel()
+        {
+            if (_callbackChannel != null)
+                return;
+            var properties = new Hashtable { { "portName", "MaterialDesignerCallback_" + Process.GetCurrentProcess().Id } };
+            var serverSink = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
+            _callbackChannel = new IpcChannel(properties, new BinaryClientFormatterSinkProvider(), serverSink);
+            ChannelServices.RegisterChannel(_callbackChannel, false);
+        }
+
+        /// <summary>
+        /// Waits until SpaceClaim publishes its connector on the channel and asks it for the helper;
+        /// null when SpaceClaim exits first or the time is up.
+        /// </summary>
+        private static IMDHelper JoinConnector(Process process, string channelName, IMDCallback callback)
+        {
+            string url = "ipc://" + channelName + "/" + typeof(MaterialDesignerConnector).Name;
+            DateTime deadline = DateTime.Now + ConnectTimeout;
+            while (DateTime.Now < deadline)
+            {
+                if (process.WaitForExit(250))
+                {
+                    Trace.WriteLine("SpaceClaim exited with code " + process.ExitCode + " without connecting");
+                    return null;
+                }
+                try
+                {
+                    var connector = (MaterialDesignerConnector)Activator.GetObject(typeof(MaterialDesignerConnector), url);
+                    return connector.CreateMaterialDesingerHelper(callback);
+                }
+                catch (RemotingException)
+                {
+                    // not published yet
                 }
             }
+            Trace.WriteLine("SpaceClaim did not publish its connector in " + ConnectTimeout);
             return null;
         }
 

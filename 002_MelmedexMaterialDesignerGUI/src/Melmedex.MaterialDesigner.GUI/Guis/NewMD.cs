@@ -20,7 +20,7 @@ namespace Melmedex.MaterialDesigner.GUI
     /// <summary>
     /// class to edit the MD properties
     /// </summary>
-    [GuiOperation("Edit...", AllowNestedOperations = true, ShortcutKeys = Keys.Control | Keys.N, ImageName = "material_designer")]
+    [GuiOperation("New MD...", AllowNestedOperations = true, ShortcutKeys = Keys.Control | Keys.N, ImageName = "material_designer")]
     [ValidationAttribute(10700)] // MD editing command code
     [ContextMenuEntry(Priority = 4.1f, IsDefault = true)]
     [VisibilityAttribute(AttributeOptions.MelmedexRestrictedLevel)]    

@@ -464,7 +464,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     callbackHelperStringId = callbackHelperId.ToString();
                 }
                 guid = callbackHelperStringId;
-                callbackHelperIsBatchMode = context.GetProperty<bool>(SCCallBackDataObjRef, "IsBatchMode");
+                callbackHelperIsBatchMode = IsBatchMode;
 
                 Addin.StaticHelper._SCCallbackHelpers[new System.Guid(guid)] = (ISpaceClaimCallbackHelper)scCallbackHelper;
             }

@@ -1100,6 +1100,25 @@ namespace Melmedex.MaterialDesigner.Connector
             return 0;
         }
 
+        // As UpdateParameters; the values come in the active window's user units, so the unit codes are not needed.
+        // Also tells whether any of the values differs from the one the document holds.
+        public int UpdateParameters2(Dictionary<string, double> parametersInWB2, int[] unitArray, out Boolean isParamAssignmentSucceeded, out Boolean isParameterValuesChanged)
+        {
+            ActivateDocument();
+            SP.Window window = SP.Window.ActiveWindow;
+            isParameterValuesChanged = false;
+            double value = 0;
+            SP.DimensionType type = default(SP.DimensionType);
+            foreach (SpaceClaim.Api.V17.Group group in window.Groups)
+            {
+                double valueInUserInput;
+                if (parametersInWB2.TryGetValue(group.Name, out valueInUserInput) && group.TryGetDimensionValue(ref value, ref type)
+                    && !EqualDoubles(valueInUserInput, value * ConversionToUserUnits(window, type), GetTolerance(valueInUserInput)))
+                    isParameterValuesChanged = true;
+            }
+            return UpdateParameters(parametersInWB2, out isParamAssignmentSucceeded);
+        }
+
         void CacheBodyStates(SP.IPart part)
         {
             List<SP.IPart> allParts = GetAllChildParts(part);

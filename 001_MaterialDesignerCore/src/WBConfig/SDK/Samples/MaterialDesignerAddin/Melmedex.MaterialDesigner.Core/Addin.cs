@@ -298,7 +298,7 @@ namespace Melmedex.MaterialDesigner.Core
             {
                DataModelHelper.SetProperty<string>(context.CommandContext, magicKey, "GeometryFilePath", newPath);
             }
-            if (ListOperations.IsEmpty(container.GetDataEntitiesByType("EngineeringData")))
+            if (ListOperations.IsEmpty(container.GetDataEntitiesByType("MatML31")))
             {
                 DataReference dataTransfer = ListOperations.First(((DataObjectContainer)container).GetDataObjectsByType<MaterialDesignerDataObject>()).EngineeringDataTransfer;
                 MatML31Provider dataProvider = new MatML31Provider("MatML31Provider", (DataObjectContainer)container);
