@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Melmedex.Addins.Infrastructure.StaticHelpers;
 using Melmedex.Core.Commands;
 using Melmedex.Core.DataModel;
@@ -23,14 +20,14 @@ namespace MaterialDesigner.Tests
     /// <summary>The GUI operations on a Material Designer cell, as the host's context menu offers and runs them.</summary>
     public class GuiTests
     {
-        private readonly StringWriter _output = new StringWriter();
+        private readonly EditorSession _session = new EditorSession();
+        private readonly StringWriter _output;
         private readonly Workbench _workbench;
 
         public GuiTests()
         {
-            _workbench = AddinLoadTests.LoadCore(_output);
-            _workbench.LoadAddinAssembly(Path.Combine(Path.GetDirectoryName(new Uri(typeof(Addin).Assembly.CodeBase).LocalPath), "Melmedex.MaterialDesigner.GUI.dll"));
-            _workbench.Project.FileManager.ProjectFilesDirectoryPath = Path.Combine(Path.GetTempPath(), "md_tests_" + Guid.NewGuid().ToString("N"));
+            _output = _session.Output;
+            _workbench = _session.Workbench;
             _workbench.CreateSystem("Material Designer", "A");
             _workbench.View.Workspace.StatusLog.Clear();
             MessageBox.Shown.Clear();
@@ -42,23 +39,11 @@ namespace MaterialDesigner.Tests
         private DataReference MD() { return Addin.GetDataReferenceFromContainer(Context, (DataContainerReference)_workbench.Project.GetProperty(Cell("MaterialDesigner"), "DataContainer"), "MaterialDesigner"); }
         private IEnumerable<string> Offered() { return _workbench.Menu().Where(m => m.Item2.Visible && m.Item2.Enabled).Select(m => m.Item2.Text); }
 
-        /// <summary>A running editor as the core keeps it: a connection object with a helper under the MD's Guid.</summary>
+        /// <summary>The editor of a second system, B, running as the core keeps it: its connection object under the MD's Guid.</summary>
         private GeometryApplicationConnectionObject StartEditor()
         {
-            var connections = (Dictionary<Guid, GeometryApplicationConnectionObject>)typeof(Addin).GetNestedType("StaticHelper", BindingFlags.NonPublic)
-                .GetField("_GeometryApplicationConnectionObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            var connection = new GeometryApplicationConnectionObject { Guid = new Guid(_workbench.Project.Bind<MaterialDesignerDataObject>(MD()).Guid) };
-            var helper = typeof(GeometryApplicationConnectionObject).GetField("SpaceClaimHelper");
-            helper.SetValue(connection, new UncalledHelper(helper.FieldType).GetTransparentProxy());
-            connections.Add(connection.Guid, connection);
-            return connection;
-        }
-
-        /// <summary>The editor's helper where nothing calls it.</summary>
-        private class UncalledHelper : RealProxy
-        {
-            public UncalledHelper(Type type) : base(type) { }
-            public override IMessage Invoke(IMessage message) { throw new NotSupportedException(); }
+            _session.StartEditor("B");
+            return Addin.StaticHelper._GeometryApplicationConnectionObjects[new Guid(_session.MDObject("B").Guid)];
         }
 
         [Fact]
@@ -91,6 +76,8 @@ namespace MaterialDesigner.Tests
             DataModelHelper.SetProperty(Context, MD(), "GeometryFilePath", "A.scdoc");
             Assert.Equal(new[] { "Edit...", "Query Data (Debug)" }, Offered());
             StartEditor();
+            _workbench.Select(_workbench.FindCell(_workbench.FindSystem("B"), "MaterialDesigner"));
+            DataModelHelper.SetProperty(Context, _session.MD("B"), "GeometryFilePath", "B.scdoc");
             Assert.Equal(new[] { "Edit...", "Query Data (Debug)", "Stop" }, Offered());
         }
 

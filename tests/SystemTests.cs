@@ -111,7 +111,7 @@ namespace MaterialDesigner.Tests
             _workbench.DeleteSystem(_workbench.FindSystem("First"));
 
             Assert.False(Project.HasContainer(container));
-            Assert.Empty(Provider("Second").DataConnections.Keys.Where(k => k != MDObject("Second").UpstreamConnections.Values.Single()));
+            Assert.Equal(new[] { MDObject("Second").UpstreamConnections.Values.Single() }, Provider("Second").DataConnections.Keys);
             Assert.Throws<Melmedex.Core.Commands.CommandException>(() => _workbench.FindSystem("First"));
         }
 

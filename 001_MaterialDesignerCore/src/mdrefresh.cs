@@ -107,7 +107,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                                 var output = new Output<DataReference>();
                                 var argumentDictionary = new ArgumentDictionary
                                 {
-                                    {"Entity", upstreamConnection.Value},
+                                    {"Entity", upstreamConnection.Key},
                                     {"ConnectionKey", connectionKey},
                                     {"Data", output}
                                 };

@@ -41,6 +41,7 @@ namespace Melmedex.Host
             Project.FileManager.ProjectFilesDirectoryPath = Environment.GetEnvironmentVariable("WORKBENCH_PROJECT_FILES") ?? Path.Combine(SessionFolder, "project_files");
 
             Project.EntityModified += TellEntityModified;
+            Melmedex.Core.Persistence.Commands.SaveCommand.Save = SaveWhereKept;
             EventManager.FrameworkInstance.Published += e =>
             {
                 var message = e as StandardMessageEvent;

@@ -78,7 +78,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
           addin_loc = context.Project.FileManager.GetActiveAddinDirectoryPath(uniquesysdirname, "MD");
         }
-        var transferFileType = Melmedex.Core.FileManagement.Queries.GetFileTypeOfFileQuery.InvokeAndWait(context, addin_loc + "\\MatML_out.xml");
+        var transferFileType = Melmedex.Core.FileManagement.Queries.GetFileTypeOfFileQuery.InvokeAndWait(context, Path.Combine(addin_loc, "MatML_out.xml"));
 
         //Check the update worked
         State entityState = (State)GetEntityPropertyQuery.InvokeAndWait(context, sampleDataRef, "ObjectState");
@@ -94,9 +94,9 @@ namespace Melmedex.MaterialDesigner.Core.Commands
           throw exception;
         }
 
-        if (File.Exists(addin_loc + "\\MatML_out.xml"))
+        if (File.Exists(Path.Combine(addin_loc, "MatML_out.xml")))
         {
-          var transferFileRef = RegisterFileCommand.InvokeAndWait(context, addin_loc + "\\MatML_out.xml", null, transferFileType);
+          var transferFileRef = RegisterFileCommand.InvokeAndWait(context, Path.Combine(addin_loc, "MatML_out.xml"), null, transferFileType);
           using (context.ContainerWriteLock(mdDataObj.Container.ContainerReference))
           {
             mdDataObj.SetProperty("EngineeringDataTransfer", transferFileRef);
