@@ -16,7 +16,6 @@ namespace SpaceClaim.Api.V17
 
     public class CancelStatus
     {
-        public bool Cancel { get; set; }
     }
 
     public class SessionChangedEventArgs : EventArgs

@@ -73,7 +73,6 @@ namespace Melmedex.Core.Commands
     {
         public CommandAsyncResult(Exception error) { Error = error; }
         public Exception Error { get; private set; }
-        public bool IsCompleted { get { return true; } }
         public void Wait()
         {
             if (Error != null)

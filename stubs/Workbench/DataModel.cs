@@ -42,7 +42,6 @@ namespace Melmedex.Core.DataSpecs
             object spec;
             return _members.TryGetValue(name, out spec) ? spec : null;
         }
-        public IEnumerable<string> MemberNames { get { return _members.Keys; } }
     }
 }
 
@@ -161,7 +160,6 @@ namespace Melmedex.Core.DataModel.ProjectSystem
         private readonly Dictionary<DataContainerReference, ContainerEntry> _containers = new Dictionary<DataContainerReference, ContainerEntry>();
         private readonly Dictionary<string, DataContainerReference> _static = new Dictionary<string, DataContainerReference>();
         private int _next;
-        private int _lockDepth;
 
         public Project() { }
 
@@ -364,17 +362,13 @@ namespace Melmedex.Core.DataModel.ProjectSystem
         {
             if (container != null)
                 Entry(container);
-            _lockDepth++;
-            return new LockRelease(this);
+            return new LockRelease();
         }
 
-        public bool IsLocked { get { return _lockDepth > 0; } }
-
+        /// <summary>Commands run one at a time in the host, so a lock holds nothing back.</summary>
         private class LockRelease : IDisposable
         {
-            private Project _project;
-            public LockRelease(Project project) { _project = project; }
-            public void Dispose() { if (_project != null) _project._lockDepth--; _project = null; }
+            public void Dispose() { }
         }
     }
 

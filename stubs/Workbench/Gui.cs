@@ -96,31 +96,17 @@ namespace Melmedex.UI
         public VisibilityAttribute Visibility { get; private set; }
     }
 
-    /// <summary>What the add-ins have registered with the host's GUI: operations and image directories.</summary>
+    /// <summary>What the add-ins have registered with the host's GUI: its operations.</summary>
     public class GuiRegistry
     {
         private readonly List<GuiOperationRegistration> _operations = new List<GuiOperationRegistration>();
-        private readonly List<string> _imageDirectories = new List<string>();
 
         public IEnumerable<GuiOperationRegistration> Operations { get { return _operations; } }
-        public IEnumerable<string> ImageDirectories { get { return _imageDirectories; } }
-
-        /// <summary>The operations registered under the text (several classes may share one text).</summary>
-        public IEnumerable<GuiOperationRegistration> Find(string text)
-        {
-            return _operations.Where(o => o.Text == text);
-        }
 
         internal void Add(GuiOperationRegistration operation)
         {
             if (!_operations.Any(o => o.Type == operation.Type))
                 _operations.Add(operation);
-        }
-
-        internal void AddImageDirectory(string directory)
-        {
-            if (!_imageDirectories.Contains(directory))
-                _imageDirectories.Add(directory);
         }
     }
 
@@ -143,10 +129,9 @@ namespace Melmedex.UI
             }
         }
 
-        /// <summary>Registers a directory the add-in's images are read from.</summary>
+        /// <summary>Registers a directory the add-in's images are read from; the host shows no images.</summary>
         public void RegisterImageDirectory(string directory)
         {
-            Registry.AddImageDirectory(directory);
         }
     }
 }

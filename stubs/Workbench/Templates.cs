@@ -123,7 +123,5 @@ namespace Melmedex.Core.Addins
                 throw new ArgumentException("No system template is registered under the name '" + name + "'.");
             return template;
         }
-
-        public IEnumerable<string> SystemTemplateNames { get { return _systems.Keys.ToList(); } }
     }
 }
