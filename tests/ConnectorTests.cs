@@ -131,8 +131,8 @@ namespace MaterialDesigner.Tests
         [InlineData(1, 0.01)]
         [InlineData(3, 1)]
         [InlineData(4, 10)]
-        [InlineData(6, 0.01 / 0.3048)]
-        [InlineData(7, 0.01 / 0.0254)]
+        [InlineData(6, 0.01 / 0.0254)]
+        [InlineData(7, 0.01 / 0.3048)]
         [InlineData(9, 10000)]
         [InlineData(10, 0.01)]
         public void SetUnitMapsWorkbenchLengthCodesToTheDocumentsUnits(int code, double expected)

@@ -527,11 +527,11 @@ namespace Melmedex.MaterialDesigner.Connector
                     break;
                 case 6:
                     unitSystemType = SP.UnitsSystemType.Imperial;
-                    imperialLength = SP.ImperialLengthUnit.foot;
+                    imperialLength = SP.ImperialLengthUnit.inch;
                     break;
                 case 7:
                     unitSystemType = SP.UnitsSystemType.Imperial;
-                    imperialLength = SP.ImperialLengthUnit.inch;
+                    imperialLength = SP.ImperialLengthUnit.foot;
                     break;
                 case 9:
                     metricLength = SP.MetricLengthUnit.micrometer;
@@ -759,11 +759,11 @@ namespace Melmedex.MaterialDesigner.Connector
                     break;
                 case 6:
                     unitSysTypeIsMetric = false;
-                    imperialLength = ImperialLengthUnit.foot;
+                    imperialLength = ImperialLengthUnit.inch;
                     break;
                 case 7:
                     unitSysTypeIsMetric = false;
-                    imperialLength = ImperialLengthUnit.inch;
+                    imperialLength = ImperialLengthUnit.foot;
                     break;
                 case 9:
                     metricLength = MetricLengthUnit.micrometer;
