@@ -1,6 +1,6 @@
 // Stand-in for SpaceClaim's documents, windows, parts, groups and units (SpaceClaim.Api.V17). A document is kept
 // in the stand-in's plainest format: a small XML file holding its units and its groups (named dimension values,
-// stored in metres and radians) and its output parameters.
+// stored in metres and radians) and its output parameters; an empty file holds an empty document.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -282,7 +282,7 @@ namespace SpaceClaim.Api.V17
             XElement root;
             try
             {
-                root = XElement.Load(path);
+                root = new FileInfo(path).Length == 0 ? new XElement("Document") : XElement.Load(path);
             }
             catch (System.Xml.XmlException ex)
             {
@@ -294,6 +294,14 @@ namespace SpaceClaim.Api.V17
             var window = new Window(document);
             Window.ActiveWindow = window;
             return new List<Window> { window };
+        }
+
+        /// <summary>Opens a new empty document in a window, which becomes the active one.</summary>
+        internal static Window OpenNew()
+        {
+            var document = new Document(null);
+            _documents.Add(document);
+            return Window.ActiveWindow = new Window(document);
         }
 
         /// <summary>The stand-in's documents refer to no others.</summary>

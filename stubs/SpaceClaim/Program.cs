@@ -1,4 +1,5 @@
-// Stand-in for the SpaceClaim program: prints its arguments, loads its MELMEDEX plug-in and the add-ins named by
+// Stand-in for the SpaceClaim program: prints its arguments, opens the document named by its argument that is not an
+// option (else a new empty one), loads its MELMEDEX plug-in and the add-ins named by
 // /addins= (from its own assembly and the assemblies in its folder), connects them, and publishes an add-in that
 // connects over the IPC channel named by /channel=, then runs until Application.Exit. With no add-in connected it exits.
 using System;
@@ -27,6 +28,20 @@ namespace SpaceClaim
             string channel = Option(args, "/channel=");
             string addinNames = Option(args, "/addins=");
             string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+
+            string path = args.FirstOrDefault(a => !System.Text.RegularExpressions.Regex.IsMatch(a, @"^/\w+="));
+            if (path != null && File.Exists(path))
+            {
+                Document.Open(path, ImportOptions.Create());
+                Console.WriteLine("SpaceClaim: opened " + path);
+            }
+            else
+            {
+                if (path != null)
+                    Console.WriteLine("SpaceClaim: no file " + path);
+                Document.OpenNew();
+                Console.WriteLine("SpaceClaim: opened a new document");
+            }
 
             new MelmedexSCPlugin.PluginAddin();
             var addins = LoadAddIns(folder, addinNames == null ? new string[0] : addinNames.Split(','));
