@@ -127,6 +127,21 @@ namespace MaterialDesigner.Tests
             helper.ExitSpaceClaim();
         }
 
+        [Fact]
+        public void AttachingToAFileWithNoWindowOpenAdoptsTheWorkbenchUnitsAndOpensTheFile()
+        {
+            Assert.False(_connector.Connect());
+            IMDHelper helper = _connector.CreateMaterialDesingerHelper(_callback);
+            helper.UpdateAllWB2ToSCPreferences(new Dictionary<string, object> { { "PID_SC_Use_WB_Units", true } });
+            SpaceClaim.Api.V17.Window.ActiveWindow = null;
+
+            Assert.Equal(0, helper.AttachToGeometry(Document("attached", 0.01), "", 0));
+
+            Assert.Contains("GetProjectLengthUnit()", _callback.Calls);
+            Assert.True(helper.IsConnected);
+            helper.ExitSpaceClaim();
+        }
+
         [Theory]
         [InlineData(1, 0.01)]
         [InlineData(3, 1)]

@@ -145,6 +145,8 @@ namespace MaterialDesigner.Tests
             Assert.False(_s.Workbench.Exit());
             Assert.Contains("exit refused: ", _s.Output.ToString());
             Assert.ThrowsAny<Exception>(() => _s.Workbench.RunLine("GenerateMD MaterialDesignerContainer=@First:MaterialDesigner"));
+            Assert.Throws<ApplicationBusyException>(() => _s.Workbench.RunLine("UpdateMD Container=@First:MaterialDesigner"));
+            Assert.False(_s.MDObject("First").IsGeomCellUpdating);
 
             _s.Callback("First").onBusyStateChange(0);
             Assert.True(_s.Workbench.Exit());

@@ -118,17 +118,17 @@ namespace MaterialDesigner.Tests
             Assert.Empty(Parameters());
         }
             [Fact]
-        public void StopRemovesTheSessionsParametersAndRestoresTheStateWithoutSavingThenRefusesAnEditorThatMayNotBeTerminated()
+        public void StopRefusesAnEditorThatMayNotBeTerminatedBeforeItRemovesTheSessionsParametersOrRestoresTheState()
         {
             IMDHelper helper = Editor("First");
             Assert.Equal(0, helper.RunScript(Script("Length = 5"), false));
+            int state = _s.MDObject("First").ObjectState;
             _s.Callback("First").onAllowProcessTermination(false);
 
             Assert.Throws<Melmedex.Core.Commands.ApplicationBusyException>(() => _s.Workbench.RunLine("Stop MaterialDesignerContainer=@First:MaterialDesigner"));
 
-            Assert.Empty(Parameters());
-            Assert.Equal(Addin.ConvertEnumState2IntObjectState(Melmedex.ProjectSchematic.State.NeverSolved), _s.MDObject("First").ObjectState);
-            Assert.Equal("", _s.MDObject("First").GeometryFilePath);
+            Assert.Single(Parameters());
+            Assert.Equal(state, _s.MDObject("First").ObjectState);
             Assert.True(_s.MDObject("First").IsRunning);
         }
 

@@ -55,6 +55,18 @@ namespace MaterialDesigner.Tests
         }
 
         [Fact]
+        public void ARepairedGeometryFileIsClaimedByTheCellThatUsesIt()
+        {
+            _workbench.RunLine("set-geometry-file Cell=@First:MaterialDesigner Path=dp0/MD/MD/First.scdoc");
+            string from = MDObject().GeometryFilePath;
+
+            _workbench.RunLine("repair-file From=dp0/MD/MD/First.scdoc To=dp0/MD/MD/Moved.scdoc");
+
+            Assert.Equal(Path.Combine(_folder, "work", "dp0", "MD", "MD", "Moved.scdoc"), MDObject().GeometryFilePath);
+            Assert.False(Addin.StaticHelper.unclaimedRepairedFiles.ContainsKey(from));
+        }
+
+        [Fact]
         public void AProjectOfAnOlderVersionIsMigratedByTheRegisteredHandler()
         {
             _workbench.SaveProject(Path.Combine(_folder, "old"));

@@ -30,7 +30,16 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         // If MD is running already when we start the command (most likely through the Open action),
         // leave it open after refreshing values, which creates a new geometry, sends it to SC, and opens SC
         _leaveEditorOpen = true;
-        Melmedex.MaterialDesigner.Core.Addin.throwExceptionIfGeometryAppBusy(_context, _materialDesignerObjectRef);
+        try
+        {
+          Melmedex.MaterialDesigner.Core.Addin.throwExceptionIfGeometryAppBusy(_context, _materialDesignerObjectRef);
+        }
+        catch
+        {
+          // no Dispose follows a constructor that throws: the cell is not left marked as updating
+          Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.SetProperty(_context, _materialDesignerObjectRef, "IsGeomCellUpdating", false);
+          throw;
+        }
       }
     }
 

@@ -51,6 +51,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
             Guid guid = new Guid((string)DataModelHelper.GetProperty<string>(context, mdDataRef, "Guid"));
 
+            // A busy editor is refused before anything of the stop is applied
+            GeometryApplicationConnectionObject busyConnection = null;
+            if (Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(guid, out busyConnection) && busyConnection != null && !busyConnection.AllowProcessTermination)
+                throw new ApplicationBusyException(Message.Format("MaterialDesignerBusyForStop", new object[0]));
+
             mdDataObj.GeometryEditor.RemoveParametersCreatedDuringTheSession(guid);
 
             State theState = State.NeverSolved;

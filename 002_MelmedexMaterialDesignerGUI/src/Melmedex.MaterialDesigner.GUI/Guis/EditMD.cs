@@ -92,7 +92,8 @@ namespace Melmedex.MaterialDesigner.GUI
                                     break;
                                 }
                             }
-                            break;
+                            if (upstreamModified)
+                                break;
                         }
                     }                    
 

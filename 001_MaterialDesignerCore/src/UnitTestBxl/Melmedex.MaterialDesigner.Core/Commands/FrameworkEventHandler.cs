@@ -402,7 +402,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                         {
                             var bound = e.Context.Project.Bind<MaterialDesignerDataObject>(MaterialDesigner);
 
-                            bound.GeometryEditor.Open(geometryFilePath);
+                            bound.GeometryEditor.Open(bound.GeometryFilePath);
                             bound.GeometryEditor.RegisterFiles();
                         }
                     }
@@ -485,6 +485,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 {
                     DataReference MaterialDesigner = Addin.GetDataReferenceFromContainer(e.Context, dataContainerReference,
                                  "MaterialDesigner");
+                    if (DataModelHelper.GetProperty<DataReference>(e.Context, MaterialDesigner, "GeomFileReference") == repairedFileReference)
+                    {
+                        Addin.UpdateMaterialDesignerDataObjectProperties(e.Context, dataContainerReference, repairedFileReference);
+                        claimed = true;
+                    }
                 }
 
                 if (!claimed && (GetFileTypeQuery.InvokeAndWait(e.Context, "GeometryFileType") == GetFileTypeOfFileQuery.InvokeAndWait(e.Context, newFilePath)))

@@ -570,14 +570,14 @@ namespace Melmedex.MaterialDesigner.Connector
 
             var window = SP.Window.ActiveWindow;
 
-            CacheNewDocUnitSettings(window.Units);
+            CacheNewDocUnitSettings(window == null ? null : window.Units);
 
             SP.MetricLengthUnit metricLength = SP.MetricLengthUnit.meter;
             SP.ImperialLengthUnit imperialLength = SP.ImperialLengthUnit.foot;
             SP.UnitsSystemType unitSystemType = SP.UnitsSystemType.Metric;
             SP.AngleUnit angleUnit = SP.AngleUnit.deg;
             GetWorkbenchLengthUnit(out metricLength, out imperialLength, out unitSystemType, out angleUnit);
-            SP.Units tempUnits = window.Units;
+            SP.Units tempUnits = window == null ? null : window.Units;
             try
             {
                 SP.WriteBlock.ExecuteTask("Setting WB2 units to All new documents", (SP.Task)(() =>
@@ -606,7 +606,7 @@ namespace Melmedex.MaterialDesigner.Connector
                 return;
 
             var window = SP.Window.ActiveWindow;
-            SP.Units tempUnits = window.Units;
+            SP.Units tempUnits = window == null ? null : window.Units;
             try
             {
                 SP.WriteBlock.ExecuteTask("re-setting new document units", (SP.Task)(() =>
