@@ -20,7 +20,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new ExitInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            return context.InvokeAsync(Name, invoker._args);
         }
     
         /// <summary>
@@ -31,7 +31,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new ExitInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -48,7 +48,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerContainer">The argument value.</param>
         public ExitInvoker SetMaterialDesignerContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference MaterialDesignerContainer)
         {
-            _args["MaterialDesignerContainer"] = (object)MaterialDesignerContainer;
+            _args["MaterialDesignerContainer"] = MaterialDesignerContainer;
             return this;
         }
         
@@ -58,7 +58,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -92,7 +92,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new GenerateMDInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            return context.InvokeAsync(Name, invoker._args);
         }
     
         /// <summary>
@@ -103,7 +103,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new GenerateMDInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -120,7 +120,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerContainer">The argument value.</param>
         public GenerateMDInvoker SetMaterialDesignerContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference MaterialDesignerContainer)
         {
-            _args["MaterialDesignerContainer"] = (object)MaterialDesignerContainer;
+            _args["MaterialDesignerContainer"] = MaterialDesignerContainer;
             return this;
         }
         
@@ -130,7 +130,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -167,7 +167,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var GeometryFilePath = new Melmedex.Core.Commands.Output<string>();
             invoker.SetGeometryFilePath(GeometryFilePath);
             invoker.SetGeometryPlugInName(GeometryPlugInName);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            context.InvokeAsync(Name, invoker._args);
             return GeometryFilePath;
         }
     
@@ -182,7 +182,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var GeometryFilePath = new Melmedex.Core.Commands.Output<string>();
             invoker.SetGeometryFilePath(GeometryFilePath);
             invoker.SetGeometryPlugInName(GeometryPlugInName);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
             return GeometryFilePath.Get();
         }
         
@@ -200,7 +200,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="Container">The argument value.</param>
         public GetGeometryFileInvoker SetContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container)
         {
-            _args["Container"] = (object)Container;
+            _args["Container"] = Container;
             return this;
         }
         
@@ -210,7 +210,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="GeometryFilePath">The argument value.</param>
         public GetGeometryFileInvoker SetGeometryFilePath(Melmedex.Core.Commands.Output<string> GeometryFilePath)
         {
-            _args["GeometryFilePath"] = (object)GeometryFilePath;
+            _args["GeometryFilePath"] = GeometryFilePath;
             return this;
         }
         
@@ -220,7 +220,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="GeometryPlugInName">The argument value.</param>
         public GetGeometryFileInvoker SetGeometryPlugInName(Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
-            _args["GeometryPlugInName"] = (object)GeometryPlugInName;
+            _args["GeometryPlugInName"] = GeometryPlugInName;
             return this;
         }
         
@@ -230,7 +230,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -265,7 +265,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new RemoveParameterInvoker();
             invoker.SetmdDataObjRef(mdDataObjRef);
             invoker.SetName(Name);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(RemoveParameterInvoker.Name, invoker._args);
+            return context.InvokeAsync(RemoveParameterInvoker.Name, invoker._args);
         }
     
         /// <summary>
@@ -277,7 +277,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new RemoveParameterInvoker();
             invoker.SetmdDataObjRef(mdDataObjRef);
             invoker.SetName(Name);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(RemoveParameterInvoker.Name, invoker._args).Wait();
+            context.InvokeAsync(RemoveParameterInvoker.Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -294,7 +294,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="mdDataObjRef">The argument value.</param>
         public RemoveParameterInvoker SetmdDataObjRef(Melmedex.Core.DataModel.DataReference mdDataObjRef)
         {
-            _args["mdDataObjRef"] = (object)mdDataObjRef;
+            _args["mdDataObjRef"] = mdDataObjRef;
             return this;
         }
         
@@ -304,7 +304,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="Name">The argument value.</param>
         public RemoveParameterInvoker SetName(string Name)
         {
-            _args["Name"] = (object)Name;
+            _args["Name"] = Name;
             return this;
         }
         
@@ -314,7 +314,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -399,7 +399,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new SaveInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
             invoker.SetFilePath(FilePath);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            return context.InvokeAsync(Name, invoker._args);
         }
     
         /// <summary>
@@ -411,7 +411,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new SaveInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
             invoker.SetFilePath(FilePath);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -428,7 +428,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerContainer">The argument value.</param>
         public SaveInvoker SetMaterialDesignerContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference MaterialDesignerContainer)
         {
-            _args["MaterialDesignerContainer"] = (object)MaterialDesignerContainer;
+            _args["MaterialDesignerContainer"] = MaterialDesignerContainer;
             return this;
         }
         
@@ -438,7 +438,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="FilePath">The argument value.</param>
         public SaveInvoker SetFilePath(string FilePath)
         {
-            _args["FilePath"] = (object)FilePath;
+            _args["FilePath"] = FilePath;
             return this;
         }
         
@@ -448,7 +448,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -488,7 +488,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var StartStatus = new Melmedex.Core.Commands.Output<int>();
             invoker.SetStartStatus(StartStatus);
             invoker.SetStartupArguments(StartupArguments);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            context.InvokeAsync(Name, invoker._args);
             return StartStatus;
         }
     
@@ -506,7 +506,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var StartStatus = new Melmedex.Core.Commands.Output<int>();
             invoker.SetStartStatus(StartStatus);
             invoker.SetStartupArguments(StartupArguments);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
             return StartStatus.Get();
         }
         
@@ -524,7 +524,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerContainer">The argument value.</param>
         public StartInvoker SetMaterialDesignerContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference MaterialDesignerContainer)
         {
-            _args["MaterialDesignerContainer"] = (object)MaterialDesignerContainer;
+            _args["MaterialDesignerContainer"] = MaterialDesignerContainer;
             return this;
         }
         
@@ -534,7 +534,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="startInBatchMode">The argument value.</param>
         public StartInvoker SetstartInBatchMode(bool startInBatchMode)
         {
-            _args["startInBatchMode"] = (object)startInBatchMode;
+            _args["startInBatchMode"] = startInBatchMode;
             return this;
         }
         
@@ -544,7 +544,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="suppressUnitBox">The argument value.</param>
         public StartInvoker SetsuppressUnitBox(bool suppressUnitBox)
         {
-            _args["suppressUnitBox"] = (object)suppressUnitBox;
+            _args["suppressUnitBox"] = suppressUnitBox;
             return this;
         }
         
@@ -554,7 +554,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerConnection">The argument value.</param>
         public StartInvoker SetMaterialDesignerConnection(Melmedex.Core.Commands.Output<object> MaterialDesignerConnection)
         {
-            _args["MaterialDesignerConnection"] = (object)MaterialDesignerConnection;
+            _args["MaterialDesignerConnection"] = MaterialDesignerConnection;
             return this;
         }
         
@@ -564,7 +564,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="StartStatus">The argument value.</param>
         public StartInvoker SetStartStatus(Melmedex.Core.Commands.Output<int> StartStatus)
         {
-            _args["StartStatus"] = (object)StartStatus;
+            _args["StartStatus"] = StartStatus;
             return this;
         }
         
@@ -574,7 +574,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="StartupArguments">The argument value.</param>
         public StartInvoker SetStartupArguments(string StartupArguments)
         {
-            _args["StartupArguments"] = (object)StartupArguments;
+            _args["StartupArguments"] = StartupArguments;
             return this;
         }
         
@@ -584,7 +584,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -593,7 +593,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -618,7 +618,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new StopInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            return context.InvokeAsync(Name, invoker._args);
         }
     
         /// <summary>
@@ -629,7 +629,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             var invoker = new StopInvoker();
             invoker.SetMaterialDesignerContainer(MaterialDesignerContainer);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -646,7 +646,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="MaterialDesignerContainer">The argument value.</param>
         public StopInvoker SetMaterialDesignerContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference MaterialDesignerContainer)
         {
-            _args["MaterialDesignerContainer"] = (object)MaterialDesignerContainer;
+            _args["MaterialDesignerContainer"] = MaterialDesignerContainer;
             return this;
         }
         
@@ -656,7 +656,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -665,7 +665,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();
@@ -691,7 +691,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new UpdateMDInvoker();
             invoker.SetContainer(Container);
             invoker.SetRemainingDownstreamContainers(RemainingDownstreamContainers);
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args);
+            return context.InvokeAsync(Name, invoker._args);
         }
     
         /// <summary>
@@ -703,7 +703,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var invoker = new UpdateMDInvoker();
             invoker.SetContainer(Container);
             invoker.SetRemainingDownstreamContainers(RemainingDownstreamContainers);
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, invoker._args).Wait();
+            context.InvokeAsync(Name, invoker._args).Wait();
         }
         
         /// <summary>
@@ -720,7 +720,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="Container">The argument value.</param>
         public UpdateMDInvoker SetContainer(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container)
         {
-            _args["Container"] = (object)Container;
+            _args["Container"] = Container;
             return this;
         }
         
@@ -730,7 +730,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="RemainingDownstreamContainers">The argument value.</param>
         public UpdateMDInvoker SetRemainingDownstreamContainers(object RemainingDownstreamContainers)
         {
-            _args["RemainingDownstreamContainers"] = (object)RemainingDownstreamContainers;
+            _args["RemainingDownstreamContainers"] = RemainingDownstreamContainers;
             return this;
         }
         
@@ -740,7 +740,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args).Wait();
+            context.InvokeAsync(Name, _args).Wait();
         }
 
         /// <summary>
@@ -749,7 +749,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">An execution context.</param>
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return ((Melmedex.Core.Commands.IQueryContext)context).InvokeAsync(Name, _args);
+            return context.InvokeAsync(Name, _args);
         }
 
         private Melmedex.Core.Commands.ArgumentDictionary _args = new Melmedex.Core.Commands.ArgumentDictionary();

@@ -23,7 +23,7 @@ namespace Melmedex.MaterialDesigner.Core.DataModel{
 		{
 			get
 			{
-				return (string)(object)_project.GetProperty(_entity, "Guid");
+				return (string)_project.GetProperty(_entity, "Guid");
 			}
 		}
 		
