@@ -39,8 +39,8 @@ namespace Melmedex.MaterialDesigner.Core
 
 			determineInteractivity(context);
 			foreach ( DataContainerReference container in  context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner") ) {
-                DataReference datarefs = Addin.GetDataReferenceFromContainer( context, container, "MaterialDesigner");
-				var md = context.Project.Bind<MaterialDesignerDataObject>(datarefs);
+                DataReference mdDataRef = Addin.GetDataReferenceFromContainer( context, container, "MaterialDesigner");
+				var md = context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
 				IsCurrentlyUpdatingDPs = true; //Will always be true we this is called but used in other places
 				LeaveEditorOpen = false;
                 IsOptimized = Convert.ToBoolean(GetPreferenceValueQuery.InvokeAndWait(context, "GeometryImportDPUpdateOptimizeToggle"));
@@ -54,8 +54,7 @@ namespace Melmedex.MaterialDesigner.Core
 				}
 				UpdateBegan = System.DateTime.Now;
 				if ( IsOptimized ) {
-					bool md2 = Addin.IsSCInAddinMode(context, container);
-					if (md2) {
+					if (Addin.IsSCInAddinMode(context, container)) {
 						EditMDInvoker.InvokeAndWait(context, container, IsInteractive, "");
 					}
                 }
@@ -84,8 +83,8 @@ namespace Melmedex.MaterialDesigner.Core
 				return;
 			}
 			foreach ( var container in context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner") ) {
-                DataReference datarefs = Addin.GetDataReferenceFromContainer(context, container, "MaterialDesigner");
-				var md = context.Project.Bind<MaterialDesignerDataObject>(datarefs);
+                DataReference mdDataRef = Addin.GetDataReferenceFromContainer(context, container, "MaterialDesigner");
+				var md = context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
 				if (md.IsRunning && !md.IsGeomCellRefreshing && !md.IsGeomCellUpdating) {
 					DPCounter = 0;
 					IsCurrentlyUpdatingDPs = !finished; //next DP has started, being updated getting into a DP from an empty cell state
@@ -101,18 +100,17 @@ namespace Melmedex.MaterialDesigner.Core
 		}
 
         public enumInteractivityType queryInteractivity(IFullContext context) {
-			var ret = GetPreferenceValueQuery.InvokeAndWait(context, "GeometryImportDPUpdateInteractiveOption");
-            var ch = (String[])ret;
+			var interactiveOption = (String[])GetPreferenceValueQuery.InvokeAndWait(context, "GeometryImportDPUpdateInteractiveOption");
             enumInteractivityType returnValue;
-            if (ch[0].ToUpper().CompareTo("DEFAULT") == 0)
+            if (interactiveOption[0].ToUpper().CompareTo("DEFAULT") == 0)
             {
                 returnValue = enumInteractivityType.enumInteractivityType_Default;
             }
-            else if (ch[0].ToUpper().CompareTo("INTERACTIVE") == 0)
+            else if (interactiveOption[0].ToUpper().CompareTo("INTERACTIVE") == 0)
             {
                 returnValue = enumInteractivityType.enumInteractivityType_Interactive;
             }
-            else if (ch[0].ToUpper().CompareTo("BATCH") == 0)
+            else if (interactiveOption[0].ToUpper().CompareTo("BATCH") == 0)
             {
                 returnValue = enumInteractivityType.enumInteractivityType_Batch;
             }

@@ -1,5 +1,6 @@
 using System;
 using Melmedex.Core.Commands;
+using Melmedex.MaterialDesigner.Core.Infrastructure;
 
 namespace Melmedex.MaterialDesigner.Core.Commands
 {
@@ -86,29 +87,29 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
 
             // find connected params with the same name
-            var entityReference = Queries.MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, ParameterName);
-            if (entityReference.Count != 1)
+            var mdParameters = Queries.MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, ParameterName);
+            if (mdParameters.Count != 1)
                 return;
 
             // material designer unit string (ie, Gig)
             var unitString = Addin.GetUnitString(UnitType, Unit);
             
-            var parameterReference = entityReference[ParameterName];
-            var parameterRefs = Melmedex.Utilities.ListOperations.First<Melmedex.Core.DataModel.DataReference>(ParameterManager.Queries.GetParametersForEntityPropertyQuery.InvokeAndWait(context,
+            var parameterReference = mdParameters[ParameterName];
+            var connectedParameterRef = Melmedex.Utilities.ListOperations.First<Melmedex.Core.DataModel.DataReference>(ParameterManager.Queries.GetParametersForEntityPropertyQuery.InvokeAndWait(context,
                     parameterReference, "Value"));
 
             // get the GP/PS parameter unit and value
-            var includeValue = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<Melmedex.Core.Units.Quantity>(context, parameterRefs, "Value");
+            var currentValue = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<Melmedex.Core.Units.Quantity>(context, connectedParameterRef, "Value");
             
             System.Threading.Thread.Sleep(100);
 
             // parameter unit (ie, 'mm')
-            string parameterUnit = includeValue.Unit != null ? includeValue.Unit : string.Empty;
-            var quantityName = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<string>(context, parameterRefs, "ValueQuantityName") ?? string.Empty;
+            string parameterUnit = currentValue.Unit != null ? currentValue.Unit : string.Empty;
+            var quantityName = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<string>(context, connectedParameterRef, "ValueQuantityName") ?? string.Empty;
             string quantitySwitchName = string.Empty;
-            if (UnitType == 1) quantitySwitchName = "Length";
-            else if (UnitType == 2) quantitySwitchName = "Angle";
-            else if (UnitType == 3) quantitySwitchName = "Dimensionless";
+            if (UnitType == (int)MaterialDesignerState.UnitType.Length) quantitySwitchName = "Length";
+            else if (UnitType == (int)MaterialDesignerState.UnitType.Angle) quantitySwitchName = "Angle";
+            else if (UnitType == (int)MaterialDesignerState.UnitType.Dimensionless) quantitySwitchName = "Dimensionless";
 
             // a little clumsy, but numbers can be changed at either:
             // GP, MD, PS
@@ -128,13 +129,12 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 {
                     // different units between MD and GP params. Use the Units converter to find the
                     // proper value
-                    var tempUnit = new Melmedex.Core.Units.Quantity(valueToUse, unitString);
-                    valueToUse = tempUnit.GetConvertedValue(parameterUnit);
+                    valueToUse = new Melmedex.Core.Units.Quantity(valueToUse, unitString).GetConvertedValue(parameterUnit);
                 }
 
                 // compare epsilon of values (ignore value if no change)
                 double epsilon = 1e-9;
-                if (Math.Abs(includeValue.Value - valueToUse) < epsilon)
+                if (Math.Abs(currentValue.Value - valueToUse) < epsilon)
                     return;
             }
 
@@ -146,22 +146,21 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 // Change a parameter display unit type (to length from angle for example)
                 Melmedex.ParameterManager.Commands.SetParameterQuantityNameCommand.InvokeAndWait(context,
-                parameterRefs, quantitySwitchName);
+                connectedParameterRef, quantitySwitchName);
 
                 // new switch name is the unit string to put after the new value (...so for eg 2.33 [deg])
                 parameterUnit = unitString;
 
                 // material designer data container
-                var entityId = MaterialDesignerDataRef.Container;
-                var projectSchematicDataContainer = context.Project.GetContainerObject(entityId, "MaterialDesignerMagicKey") as Melmedex.Core.DataModel.DataObjects.DataObjectContainer;
+                var mdDataContainer = context.Project.GetContainerObject(MaterialDesignerDataRef.Container, "MaterialDesignerMagicKey") as Melmedex.Core.DataModel.DataObjects.DataObjectContainer;
 
                 // get all the GP/PS parameters connected to the parameter
                 var designParameterProperties = Melmedex.ParameterManager.Queries.GetParameterizedEntityPropertiesQuery.InvokeAndWait(context,
-                    parameterRefs);
+                    connectedParameterRef);
 
                 foreach (var dataReference in designParameterProperties.Keys)
                 {
-                    var dataObject = projectSchematicDataContainer.GetDataObject(dataReference);
+                    var dataObject = mdDataContainer.GetDataObject(dataReference);
                     var valueQuantity = dataObject.TypeSpec.GetMember("Value") as Melmedex.Core.DataSpecs.QuantitySpec;
                     if (valueQuantity != null)
                         valueQuantity.QuantityName = quantitySwitchName;
@@ -177,7 +176,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
             var designPoint = ParameterManager.Queries.GetActiveDesignPointQuery.InvokeAndWait(context);
             ParameterManager.Commands.SetParameterInDesignPointCommand.InvokeAndWait(context,
-                    designPoint, parameterRefs, newParameterValue);
+                    designPoint, connectedParameterRef, newParameterValue);
         }
     }
 }

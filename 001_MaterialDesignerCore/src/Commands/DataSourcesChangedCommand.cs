@@ -93,8 +93,8 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         return;
       }
 
-      String transferType = context.Project.GetContainerType(this.Container);
-      if (transferType != "Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner")
+      String containerType = context.Project.GetContainerType(this.Container);
+      if (containerType != "Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner")
       {
         return;
       }

@@ -78,8 +78,8 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 			MaterialDesignerDataObject data = context.Project.Bind<MaterialDesignerDataObject>(sourceMaterialDesignerDataObjectRef);
 			//Save model to file for Actbody, otherwise will lose modified data for replicate
 			var geomFilePath = GetGeometryFile.InvokeAndWait(context, Container, null);
-			var ProcessModeling = StaticHelpers.DataModelHelper.GetProperty<bool>(context, sourceMaterialDesignerDataObjectRef, "IsRunning");
-			if (ProcessModeling)
+			var isRunning = StaticHelpers.DataModelHelper.GetProperty<bool>(context, sourceMaterialDesignerDataObjectRef, "IsRunning");
+			if (isRunning)
 			{
 				geomFilePath = Addin.saveModel(context, sourceMaterialDesignerDataObjectRef, null, true);
 			}
@@ -125,16 +125,16 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
 			if (Directory.Exists(oldMDPath))
 			{
-				var entities = System.IO.Directory.GetFiles(oldMDPath, "*", System.IO.SearchOption.AllDirectories);
-				foreach (string strFileName in entities)
+				var filePaths = System.IO.Directory.GetFiles(oldMDPath, "*", System.IO.SearchOption.AllDirectories);
+				foreach (string filePath in filePaths)
                 {
                     // Do not process a geometry file with extension "scdoc" for any DM.
-                    if(Addin.IsGeometryFileSCDOC(strFileName))
+                    if(Addin.IsGeometryFileSCDOC(filePath))
                     {
                         continue;
                     }
-                    string fileName = new FileInfo(strFileName).Name;
-                    string subDir = new FileInfo(strFileName).DirectoryName;
+                    string fileName = new FileInfo(filePath).Name;
+                    string subDir = new FileInfo(filePath).DirectoryName;
                     if (subDir.StartsWith(oldMDPath))
                     {
                         subDir = subDir.Substring(oldMDPath.Length);
@@ -159,7 +159,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                         {
                             fileName = newSystemName + "_var_material.h5";
                         }
-                        File.Copy(strFileName, Path.Combine(newDir, fileName));
+                        File.Copy(filePath, Path.Combine(newDir, fileName));
                     }
                 }
 			}

@@ -42,8 +42,8 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">The context on which to perform the command</param>
         public void Execute(IFullContext context)
         {
-            var mdContainerRefRaw = Addin.GetDataReferenceFromContainer(context, MaterialDesignerContainer, "MaterialDesigner");
-            var mdDataObject = context.Project.Bind<MaterialDesignerDataObject>(mdContainerRefRaw);
+            var mdDataRef = Addin.GetDataReferenceFromContainer(context, MaterialDesignerContainer, "MaterialDesigner");
+            var mdDataObject = context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
             bool isMdRunning = false;
             Guid sessionGuid = Guid.Empty;
             using (context.ContainerReadLock(MaterialDesignerContainer))
@@ -53,10 +53,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
             if (isMdRunning)
             {
-                Addin.throwExceptionIfGeometryAppBusy(context, mdContainerRefRaw);
+                Addin.throwExceptionIfGeometryAppBusy(context, mdDataRef);
                 GeometryApplicationConnectionObject connectionObj = null;
                 Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(sessionGuid, out connectionObj);
-                using (new ExitCommandDisposer(context, connectionObj, mdContainerRefRaw))
+                using (new ExitCommandDisposer(context, connectionObj, mdDataRef))
                 {
                     mdDataObject.GeometryEditor.ExitAndWait();
                 }
@@ -315,7 +315,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
             set
             {
-                _argumentsList_ = new List<string>(value as IEnumerable<string>);
+                _argumentsList_ = new List<string>(value);
             }
         }
 

@@ -37,11 +37,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <param name="context">The context on which to perform the command</param>
         public void Execute(IFullContext context)
         {
-            var mdContainerRefRaw = Addin.GetDataReferenceFromContainer(context, MaterialDesignerContainer, "MaterialDesigner");
-            var mdDataObject = context.Project.Bind<MaterialDesignerDataObject>(mdContainerRefRaw);
+            var mdDataRef = Addin.GetDataReferenceFromContainer(context, MaterialDesignerContainer, "MaterialDesigner");
+            var mdDataObject = context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
             if (mdDataObject.IsRunning)
             {
-                Addin.throwExceptionIfGeometryAppBusy(context, mdContainerRefRaw);
+                Addin.throwExceptionIfGeometryAppBusy(context, mdDataRef);
                 mdDataObject.GeometryEditor.Generate();
             }
             else
@@ -304,7 +304,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
             set
             {
-                _argumentsList_ = new List<string>(value as IEnumerable<string>);
+                _argumentsList_ = new List<string>(value);
             }
         }
 

@@ -56,10 +56,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     Addin.SetCommandContext(context.CreateCallbackContext());
                 }
 
-                DataReference ctrRef = Addin.GetDataReferenceFromContainer(context, this.MaterialDesignerContainer, "MaterialDesigner");
+                DataReference mdDataRef = Addin.GetDataReferenceFromContainer(context, this.MaterialDesignerContainer, "MaterialDesigner");
                 
                 MaterialDesignerDataObject mdObj =
-                         context.Project.Bind<MaterialDesignerDataObject>(ctrRef);
+                         context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
 
 
                 if (startInBatchMode)
@@ -87,8 +87,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     mdObj.GeometryEditor.FileNew();
                 }
 
-                string uniqueInstance = mdObj.GeometryEditor.GetPlugInInstance();
-                mdObj.TemporaryPlugInName = uniqueInstance;
+                mdObj.TemporaryPlugInName = mdObj.GeometryEditor.GetPlugInInstance();
                 
                 Addin.SetSystemName(context, MaterialDesignerContainer);
 

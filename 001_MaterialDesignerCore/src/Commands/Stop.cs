@@ -49,7 +49,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                                                                  "MaterialDesigner");
             MaterialDesignerDataObject mdDataObj = context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
 
-            Guid guid = new Guid((string)DataModelHelper.GetProperty<string>(context, mdDataRef, "Guid"));
+            Guid guid = new Guid(DataModelHelper.GetProperty<string>(context, mdDataRef, "Guid"));
 
             // A busy editor is refused before anything of the stop is applied
             GeometryApplicationConnectionObject busyConnection = null;

@@ -133,14 +133,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         /// <returns>A reference to the newly created file.</returns>
         public static DataReference CopyAndRegisterFile(IFullContext context, DataContainerReference container, string cwd, string inputFile, string newFileNameWithoutExt)
         {
-            var destrefentfile = CopyAndRegisterFile(context, cwd, inputFile, newFileNameWithoutExt);
+            var copiedFileRef = CopyAndRegisterFile(context, cwd, inputFile, newFileNameWithoutExt);
 
-            if (destrefentfile != null)
+            if (copiedFileRef != null)
             {
-                AssociateFileWithContainerCommand.InvokeAndWait(context, destrefentfile, container);
+                AssociateFileWithContainerCommand.InvokeAndWait(context, copiedFileRef, container);
             }
 
-            return destrefentfile;
+            return copiedFileRef;
         }
 
         /// <summary>
@@ -164,8 +164,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             var filetype = Melmedex.Core.FileManagement.Queries.GetFileTypeOfFileQuery.InvokeAndWait(context, inputFile);
             if (filetype != null)
             {
-                var status = Melmedex.Core.FileManagement.Commands.RegisterFileCommand.InvokeAndWait(context, copiedfilelocation, null, filetype);
-                return status;
+                return Melmedex.Core.FileManagement.Commands.RegisterFileCommand.InvokeAndWait(context, copiedfilelocation, null, filetype);
             }
 
             return null;
