@@ -67,17 +67,17 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 if (this.System == null)
                 {
-                    string uuidspath = ListOperations.First(AllSystemProperties["UniqueSystemDirectoryName"]);
+                    string uniqueSystemDirectoryName = ListOperations.First(AllSystemProperties["UniqueSystemDirectoryName"]);
                     this.System = Melmedex.ProjectSchematic.Queries.GetSystemForUniqueSystemDirectoryNameQuery.InvokeAndWait(
-                        context, uuidspath);
+                        context, uniqueSystemDirectoryName);
                 }
                 if (this.System != null)
                 {
-                    var dict = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<Dictionary<string, string>>
+                    var attributes = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<Dictionary<string, string>>
                         (context, this.System, "Attributes");
-                    dict.Add("IsCreated", true.ToString());
+                    attributes.Add("IsCreated", true.ToString());
                     Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.SetProperty<Dictionary<string, string>>
-                        (context, this.System, "Attributes", dict);
+                        (context, this.System, "Attributes", attributes);
                 }
             }
 

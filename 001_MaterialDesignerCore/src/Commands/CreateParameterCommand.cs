@@ -49,9 +49,9 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public void Execute( IFullContext context )
         {
             // Failsafe mechanism for duplicates
-            var dict = MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, Name);
+            var existingParameters = MaterialDesignerParameterQueryInvoker.InvokeAndWait(context, MaterialDesignerDataRef.Container, Name);
 
-            if (dict.ContainsKey(Name))
+            if (existingParameters.ContainsKey(Name))
             {
                 ParameterAdapterReference.Set(null);
                 return;
@@ -60,15 +60,15 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             if (Expression == string.Empty)
                 Expression = null;
  
-            DataObjectContainer tempContainer;
+            DataObjectContainer dataObjectContainer;
             using (context.ContainerReadLock(MaterialDesignerDataRef.Container))
             {
-                tempContainer = context.Project.GetContainerObject(MaterialDesignerDataRef.Container, "MaterialDesignerMagicKey") as DataObjectContainer;
+                dataObjectContainer = context.Project.GetContainerObject(MaterialDesignerDataRef.Container, "MaterialDesignerMagicKey") as DataObjectContainer;
             }
 
             //build up the dataspec (could reuse an existing one if we are going to make many
             //parameters, but this is fine for one)
-            var objSpec = new ParameterAdapterTypeSpec(typeof(Quantity), tempContainer);
+            var objSpec = new ParameterAdapterTypeSpec(typeof(Quantity), dataObjectContainer);
             objSpec.DefineAdapterProperty("ParameterName", new StringSpec());
             objSpec.DefineAdapterProperty("Access", new StringSpec());
 
@@ -91,27 +91,26 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
 
             var dataObject = new DynamicDataObject(objSpec, "MaterialDesignerParameter");
-            var params1 = dataObject;
 
-            params1.SetProperty("ParameterName", Name);
+            dataObject.SetProperty("ParameterName", Name);
 
             var unitString = Addin.UnitInt2String(UnitType, Unit);
 
-            params1.SetProperty("Value", new Quantity(Value, unitString));
-            params1.SetProperty("Access", Access);
+            dataObject.SetProperty("Value", new Quantity(Value, unitString));
+            dataObject.SetProperty("Access", Access);
 
-            using (context.ContainerWriteLock(tempContainer.ContainerReference))
+            using (context.ContainerWriteLock(dataObjectContainer.ContainerReference))
             {
-                tempContainer.AddDataObject(dataObject);
+                dataObjectContainer.AddDataObject(dataObject);
             }
 
         if (Access == "eGeometryParameterInput")
         {
-            ClientCreateParameterCommand.InvokeAndWait(context, params1.GetDataReference(), "Value", false, Expression, Name, ExpressionId);
+            ClientCreateParameterCommand.InvokeAndWait(context, dataObject.GetDataReference(), "Value", false, Expression, Name, ExpressionId);
         }
         else if (Access == "eGeometryParameterOutput")
         {
-            ClientCreateParameterCommand.InvokeAndWait(context, params1.GetDataReference(), "Value", true, Expression, Name, ExpressionId);
+            ClientCreateParameterCommand.InvokeAndWait(context, dataObject.GetDataReference(), "Value", true, Expression, Name, ExpressionId);
         }
 
         ParameterAdapterReference.Set(dataObject.GetDataReference());

@@ -99,11 +99,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     if (e.Context.Project.GetContainerType(containedContainer) != "Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner")
                         continue;                                        
 
-                    DataReference qRef = Addin.GetDataReferenceFromContainer(e.Context, containedContainer, "MaterialDesigner");
+                    DataReference mdDataObjRef = Addin.GetDataReferenceFromContainer(e.Context, containedContainer, "MaterialDesigner");
 
-                    DataModelHelper.GetProperty<string>(e.Context, qRef, "GeometryFilePath");
+                    DataModelHelper.GetProperty<string>(e.Context, mdDataObjRef, "GeometryFilePath");
 
-                    bool isRunning = DataModelHelper.GetProperty<bool>(e.Context, qRef, "IsRunning");
+                    bool isRunning = DataModelHelper.GetProperty<bool>(e.Context, mdDataObjRef, "IsRunning");
                     if (isRunning)
                     {
                         Addin.SetSystemName(e.Context, containedContainer);
@@ -133,10 +133,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     if (e.Context.Project.GetContainerType(containedContainer) != "Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner")
                         continue;
 
-                    DataReference qRef = Addin.GetDataReferenceFromContainer(e.Context, containedContainer, "MaterialDesigner");
+                    DataReference mdDataObjRef = Addin.GetDataReferenceFromContainer(e.Context, containedContainer, "MaterialDesigner");
 
                     // can't delete/cut from clipboard during geometry service operations
-                    Addin.throwExceptionIfGeometryAppBusy(e.Context, qRef);
+                    Addin.throwExceptionIfGeometryAppBusy(e.Context, mdDataObjRef);
                 }
             }
             
@@ -173,12 +173,12 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                                     return;
                                 }
 
-                                DataReference qRef = Addin.GetDataReferenceFromContainer(e.Context, container, "MaterialDesigner");
-                                Addin.SetState(e.Context, qRef, State.NeedsUpdate, "ObjectState");
+                                DataReference mdDataObjRef = Addin.GetDataReferenceFromContainer(e.Context, container, "MaterialDesigner");
+                                Addin.SetState(e.Context, mdDataObjRef, State.NeedsUpdate, "ObjectState");
 
                                 // bug 1137055: calling ObjectState update state flag isn't enough since Geom App doesn't refresh in
                                 // this scenario due to other checks in SC. This is a hack to get it to refresh.
-                                DataModelHelper.SetProperty(e.Context, qRef, "AreParametersOutOfDate", true);
+                                DataModelHelper.SetProperty(e.Context, mdDataObjRef, "AreParametersOutOfDate", true);
 
                             }
                         }
@@ -446,11 +446,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         private void frameworkEvents_FilesRelinked(object sender, FrameworkEventArgs e)
         {
             // for each material designer system
-            IEnumerable<DataContainerReference> gRefs =
+            IEnumerable<DataContainerReference> dataContainerReferences =
                 e.Context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner");            
-            foreach (DataContainerReference gRef in gRefs)
+            foreach (DataContainerReference dataContainerReference in dataContainerReferences)
             {
-                DataReference MaterialDesigner = Addin.GetDataReferenceFromContainer(e.Context, gRef,
+                DataReference MaterialDesigner = Addin.GetDataReferenceFromContainer(e.Context, dataContainerReference,
                                  "MaterialDesigner");
                 DataReference fileReference = DataModelHelper.GetProperty<DataReference>(e.Context, MaterialDesigner, "GeomFileReference");
 
@@ -460,7 +460,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 {
                     if (Object.ReferenceEquals(file, fileReference))
                     {
-                        Addin.UpdateMaterialDesignerDataObjectProperties(e.Context, gRef, file);                        
+                        Addin.UpdateMaterialDesignerDataObjectProperties(e.Context, dataContainerReference, file);                        
                     }
                 }
             }
@@ -478,10 +478,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 string newFilePath = DataModelHelper.GetProperty<string>(e.Context, repairedFileReference, "Location");
 
                 // for each material designer system
-                IEnumerable<DataContainerReference> gRefs =
+                IEnumerable<DataContainerReference> dataContainerReferences =
                      e.Context.Project.GetContainersByType("Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner");
                 bool claimed = false;
-                foreach (DataContainerReference dataContainerReference in gRefs)
+                foreach (DataContainerReference dataContainerReference in dataContainerReferences)
                 {
                     DataReference MaterialDesigner = Addin.GetDataReferenceFromContainer(e.Context, dataContainerReference,
                                  "MaterialDesigner");

@@ -80,8 +80,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     return;
                 }
                 var parameterDataRef = propertyParameterList[0];
-                var container = parameterDataRef.Container;
-                using (((IWriteLockContainer)context).ContainerWriteLock(container))
+                using (context.ContainerWriteLock(parameterDataRef.Container))
                 {
                     context.Project.SetProperty(parameterDataRef, "Description", Comment);
                 }

@@ -76,7 +76,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container, Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
             GetGeometryFile command = Create(Container, GeometryPlugInName);
-            context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)command);
+            context.InvokeAsync(command);
             return command.GeometryFilePath;
         }
 
@@ -86,7 +86,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             GetGeometryFile command = Create(Container, GeometryPlugInName);
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
             return command.GeometryFilePath.Get();
         }
 
@@ -94,7 +94,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container, Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
             GetGeometryFile command = Create(Container, GeometryPlugInName);
-            context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)command);
+            context.InvokeAsync(progressMonitor, command);
             return command.GeometryFilePath;
         }
 
@@ -105,7 +105,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
             configuration.ProgressMonitor = progressMonitor;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
             return command.GeometryFilePath.Get();
         }
 
@@ -113,7 +113,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.Commands.InvokeConfiguration invokeConfiguration, Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container, Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
             GetGeometryFile command = Create(Container, GeometryPlugInName);
-            context.InvokeAsync(invokeConfiguration, (Melmedex.Core.Commands.ICommandBase)command);
+            context.InvokeAsync(invokeConfiguration, command);
             return command.GeometryFilePath;
         }
 
@@ -123,7 +123,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             GetGeometryFile command = Create(Container, GeometryPlugInName);
             Melmedex.Core.Commands.InvokeConfiguration configuration = invokeConfiguration.Clone();
             configuration.WillBeWaitedFor = true;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
             return command.GeometryFilePath.Get();
         }
 
@@ -131,7 +131,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container, Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
             GetGeometryFile command = Create(Container, GeometryPlugInName);
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync((Melmedex.Core.Commands.ICommandBase)command);
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(command);
             return command.GeometryFilePath;
         }
 
@@ -141,7 +141,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             GetGeometryFile command = Create(Container, GeometryPlugInName);
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, command).Wait();
             return command.GeometryFilePath.Get();
         }
 
@@ -149,7 +149,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.Commands.InvokeConfiguration invokeConfiguration, Melmedex.Core.DataModel.ProjectSystem.DataContainerReference Container, Melmedex.Core.Commands.Output<string> GeometryPlugInName)
         {
             GetGeometryFile command = Create(Container, GeometryPlugInName);
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(invokeConfiguration, (Melmedex.Core.Commands.ICommandBase)command);
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(invokeConfiguration, command);
             return command.GeometryFilePath;
         }
 
@@ -159,7 +159,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             GetGeometryFile command = Create(Container, GeometryPlugInName);
             Melmedex.Core.Commands.InvokeConfiguration configuration = invokeConfiguration.Clone();
             configuration.WillBeWaitedFor = true;
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, command).Wait();
             return command.GeometryFilePath.Get();
         }
 
@@ -217,7 +217,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
-            context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)this).Wait();
+            context.InvokeAsync(this).Wait();
             return GeometryFilePath.Get();
         }
 
@@ -228,7 +228,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
-            context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)this);
+            context.InvokeAsync(this);
             return GeometryFilePath;
         }
 
@@ -239,7 +239,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
-            context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)this).Wait();
+            context.InvokeAsync(progressMonitor, this).Wait();
             return GeometryFilePath.Get();
         }
 
@@ -250,7 +250,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
-            context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)this);
+            context.InvokeAsync(progressMonitor, this);
             return GeometryFilePath;
         }
 

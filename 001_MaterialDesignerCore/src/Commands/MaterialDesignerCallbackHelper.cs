@@ -71,9 +71,9 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
         public void RemoveParametersCreatedDuringTheSession()
         {
-            foreach( var mdRef in _parametersCreatedDuringSCSession )
+            foreach( var parameterRef in _parametersCreatedDuringSCSession )
             {
-                RemoveParameterCommand.InternalExecute(_commandContext, _mdRef, mdRef);
+                RemoveParameterCommand.InternalExecute(_commandContext, _mdRef, parameterRef);
             }
         }
 
@@ -174,10 +174,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     // relations would be recreated by the queries called after this unregistration.
 
                     // First query is to avoid accidentally unregistering a file ingested by a design point.
-                    bool condition = isNonDesignPointFile && Addin.IsGeometryFileSCDOC(filePath) ||
+                    bool shouldUnregister = isNonDesignPointFile && Addin.IsGeometryFileSCDOC(filePath) ||
                                      isCommonFileFormatAddinFile && _commandContext.Project.FileManager.GetDesignPointNameFromFile(filename) == _commandContext.Project.FileManager.BaseDesignPointDirectoryName;
 
-                    if (condition) Addin.UnregisterGeometryFile(_commandContext, _mdRef.Container, geomRef, isCommonFileFormatAddinFile);
+                    if (shouldUnregister) Addin.UnregisterGeometryFile(_commandContext, _mdRef.Container, geomRef, isCommonFileFormatAddinFile);
                 }
 
                 // existing geom ref is somthing else;
@@ -194,12 +194,12 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         {
             Guid materialDesignerGUID = new Guid(DataModelHelper.GetProperty<string>(_commandContext, _mdRef, "Guid"));
 
-            GeometryApplicationConnectionObject geomAppCOnnObject = null;
-            if (Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(materialDesignerGUID, out geomAppCOnnObject))
+            GeometryApplicationConnectionObject geomAppConnObject = null;
+            if (Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(materialDesignerGUID, out geomAppConnObject))
             {
-                if (!String.IsNullOrEmpty(filePath) && !geomAppCOnnObject.FilesForPostStopDeletion.Contains(filePath))
+                if (!String.IsNullOrEmpty(filePath) && !geomAppConnObject.FilesForPostStopDeletion.Contains(filePath))
                 {
-                    geomAppCOnnObject.FilesForPostStopDeletion.Add(filePath);
+                    geomAppConnObject.FilesForPostStopDeletion.Add(filePath);
                 }
             }
         }
@@ -216,7 +216,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
         public string onCloseSC(bool moveFileToBackup)
         {
-            bool catchExceptions = false;
+            bool exceptionCaught = false;
             string absSavePath = "";
             try
             {
@@ -238,10 +238,10 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             catch (System.Exception)
             {
                 absSavePath = "";
-                catchExceptions = true;
+                exceptionCaught = true;
             }
 
-            if( catchExceptions)
+            if( exceptionCaught)
             {
                 var message = Message.Format("SaveFailedBecauseOfNoPermission")
                             + _commandContext.Project.FileManager.ProjectFilesDirectoryPath;
@@ -384,8 +384,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
         public string onGetUserFolderPath()
         {
-            var value = Addin.GetUserFolderPath(_commandContext);
-            return value;
+            return Addin.GetUserFolderPath(_commandContext);
         }
 
         public string onGetPermanentFilesFolderPath()
@@ -417,9 +416,9 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             ReadOnlyCollection<DataContainerReference> modifiedDCRefs = GetModifiedUpstreamContainersQuery.InvokeAndWait(_commandContext, _mdRef.Container);
             needRefresh = modifiedDCRefs.Count > 0;
 
-            foreach (DataContainerReference drRef in modifiedDCRefs)
+            foreach (DataContainerReference dcRef in modifiedDCRefs)
             {
-                long currentOutputDirectoryTimeStamp = _commandContext.Project.GetOutputsLastGeneratedTime(drRef);
+                long currentOutputDirectoryTimeStamp = _commandContext.Project.GetOutputsLastGeneratedTime(dcRef);
 
                 if (currentOutputDirectoryTimeStamp > 0)
                 {
@@ -527,9 +526,9 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             if (isExitCommand == false)
             {
                 // We use Pretend version here since the entire process system is not setup properly in initialization
-                Exit exitContainer = new Exit();
-                exitContainer.MaterialDesignerContainer = _mdRef.Container;
-                Addin.StaticHelper.RootContext.PretendToInvoke(exitContainer);
+                Exit exitCommand = new Exit();
+                exitCommand.MaterialDesignerContainer = _mdRef.Container;
+                Addin.StaticHelper.RootContext.PretendToInvoke(exitCommand);
             }
         }
         public void PostSCErrorMessage(string message)
@@ -540,22 +539,20 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         }
         public void PostSCWarningMessage(string message)
         {
-            Melmedex.Core.Events.StandardMessageEvent standardErrorMessage = new StandardMessageEvent(MessageType.Warning, "ExceptionTypeString", "MDAddin", message, null, null, null);
-            EventManager.FrameworkInstance.PublishAndWait(standardErrorMessage);
+            Melmedex.Core.Events.StandardMessageEvent standardWarningMessage = new StandardMessageEvent(MessageType.Warning, "ExceptionTypeString", "MDAddin", message, null, null, null);
+            EventManager.FrameworkInstance.PublishAndWait(standardWarningMessage);
         }
 
         public int GetProjectLengthUnit()
         {
             string value = Addin.GetLengthUnit(_commandContext);
-            int iValue = Addin.ConvertLengthString2Int(value);
-            return iValue;
+            return Addin.ConvertLengthString2Int(value);
         }
 
         public int GetProjectAngleUnit()
         {
             string value = Addin.GetAngleUnit(_commandContext);
-            int iValue = Addin.ConvertAngleString2Int(value);
-            return iValue;
+            return Addin.ConvertAngleString2Int(value);
         }
         public void BackupFile(string filename)
         {

@@ -40,9 +40,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     return;
                 }
 
-                var r1 = queryresult[Name];
-
-                InternalExecute(context, mdDataObjRef, r1);
+                InternalExecute(context, mdDataObjRef, queryresult[Name]);
 
             
         }
@@ -50,7 +48,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static void InternalExecute(Melmedex.Core.Commands.IFullContext context, DataReference mdDataObjectReference, DataReference ParameterAdapterReference)
         {
 
-            DataObjectContainer dataObjC = context.Project.GetContainerObject(mdDataObjectReference.Container, "MaterialDesignerMagicKey") as DataObjectContainer;
+            DataObjectContainer dataObjectContainer = context.Project.GetContainerObject(mdDataObjectReference.Container, "MaterialDesignerMagicKey") as DataObjectContainer;
 
 
             System.Threading.Thread.Sleep(100);
@@ -61,7 +59,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             {
                 using (context.ContainerReadLock(mdDataObjectReference.Container))
                 {
-                    dataObj = dataObjC.GetDataObject(ParameterAdapterReference.DataIdentifier.GetTypeNamePair()) as DynamicDataObject;
+                    dataObj = dataObjectContainer.GetDataObject(ParameterAdapterReference.DataIdentifier.GetTypeNamePair()) as DynamicDataObject;
                 }
             }
             catch (Exception)
@@ -74,20 +72,20 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             }
 
 
-            DataReferenceSet paramter = ParameterManager.Queries.GetParametersForEntityPropertyQuery.InvokeAndWait(context, ParameterAdapterReference, "Value");
+            DataReferenceSet parameters = ParameterManager.Queries.GetParametersForEntityPropertyQuery.InvokeAndWait(context, ParameterAdapterReference, "Value");
 
-            foreach (DataReference paramterReference in paramter)
+            foreach (DataReference parameterReference in parameters)
             {
 
-                DisassociateParameterCommand.InvokeAndWait(context, paramterReference, ParameterAdapterReference, "Value");
+                DisassociateParameterCommand.InvokeAndWait(context, parameterReference, ParameterAdapterReference, "Value");
 
                 try
                 {
-                    DeleteParameterCommand.InvokeAndWait(context, paramterReference);
+                    DeleteParameterCommand.InvokeAndWait(context, parameterReference);
 
                     using (context.ContainerWriteLock(mdDataObjectReference.Container))
                     {
-                        dataObjC.DeleteDataObject(dataObj);
+                        dataObjectContainer.DeleteDataObject(dataObj);
                     }
 
                     System.Threading.Thread.Sleep(100);
@@ -112,7 +110,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         public static Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.DataModel.DataReference mdDataObjRef, string Name)
         {
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
-            return context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)command);
+            return context.InvokeAsync(command);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -121,14 +119,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public static Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.DataModel.DataReference mdDataObjRef, string Name)
         {
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
-            return context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)command);
+            return context.InvokeAsync(progressMonitor, command);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -138,14 +136,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
             configuration.ProgressMonitor = progressMonitor;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public static Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context, Melmedex.Core.Commands.InvokeConfiguration invokeConfiguration, Melmedex.Core.DataModel.DataReference mdDataObjRef, string Name)
         {
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
-            return context.InvokeAsync(invokeConfiguration, (Melmedex.Core.Commands.ICommandBase)command);
+            return context.InvokeAsync(invokeConfiguration, command);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -154,14 +152,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
             Melmedex.Core.Commands.InvokeConfiguration configuration = invokeConfiguration.Clone();
             configuration.WillBeWaitedFor = true;
-            context.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            context.InvokeAsync(configuration, command).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public static Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.DataModel.DataReference mdDataObjRef, string Name)
         {
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
-            return Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync((Melmedex.Core.Commands.ICommandBase)command);
+            return Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(command);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -170,14 +168,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
             Melmedex.Core.Commands.InvokeConfiguration configuration = new Melmedex.Core.Commands.InvokeConfiguration();
             configuration.WillBeWaitedFor = true;
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, command).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public static Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.InvokeConfiguration invokeConfiguration, Melmedex.Core.DataModel.DataReference mdDataObjRef, string Name)
         {
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
-            return Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(invokeConfiguration, (Melmedex.Core.Commands.ICommandBase)command);
+            return Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(invokeConfiguration, command);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -186,7 +184,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             RemoveParameterCommand command = Create(mdDataObjRef, Name);
             Melmedex.Core.Commands.InvokeConfiguration configuration = invokeConfiguration.Clone();
             configuration.WillBeWaitedFor = true;
-            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, (Melmedex.Core.Commands.ICommandBase)command).Wait();
+            Melmedex.Core.Commands.CurrentContext.AsCommandContext.InvokeAsync(configuration, command).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
@@ -223,25 +221,25 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public void InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)this).Wait();
+            context.InvokeAsync(this).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            return context.InvokeAsync((Melmedex.Core.Commands.ICommandBase)this);
+            return context.InvokeAsync(this);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public void InvokeAndWait(Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.Commands.IProtectedContext context)
         {
-            context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)this).Wait();
+            context.InvokeAsync(progressMonitor, this).Wait();
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public Melmedex.Core.Commands.CommandAsyncResult InvokeAsync(Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.Commands.IProtectedContext context)
         {
-            return context.InvokeAsync(progressMonitor, (Melmedex.Core.Commands.ICommandBase)this);
+            return context.InvokeAsync(progressMonitor, this);
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]

@@ -460,13 +460,12 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 string callbackHelperStringId = context.GetProperty<string>(SCCallBackDataObjRef, "Guid");
                 if (callbackHelperStringId == null)
                 {
-                    System.Guid callbackHelperId = System.Guid.NewGuid();
-                    callbackHelperStringId = callbackHelperId.ToString();
+                    callbackHelperStringId = System.Guid.NewGuid().ToString();
                 }
                 guid = callbackHelperStringId;
                 callbackHelperIsBatchMode = IsBatchMode;
 
-                Addin.StaticHelper._SCCallbackHelpers[new System.Guid(guid)] = (ISpaceClaimCallbackHelper)scCallbackHelper;
+                Addin.StaticHelper._SCCallbackHelpers[new System.Guid(guid)] = scCallbackHelper;
             }
 
             DataObjectContainer dataContainer;
@@ -501,9 +500,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                         Guid = guid
                     };
 
-                    var monitorGuid = new System.Guid(dataObjectHelper.Guid);
-
-                    Addin.StaticHelper._SpaceClaimHelpers[monitorGuid] = (ISpaceClaimHelper)scHelper;
+                    Addin.StaticHelper._SpaceClaimHelpers[new System.Guid(dataObjectHelper.Guid)] = scHelper;
                     System.Diagnostics.Trace.WriteLine(
                         "Execute batchMode is " + callbackHelperIsBatchMode.ToString() + ", IsBatchMode is " + IsBatchMode.ToString());
 

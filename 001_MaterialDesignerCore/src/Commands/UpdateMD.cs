@@ -41,14 +41,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
     public void Execute(IFullContext context)
     {
       //Get the MaterialDesigner data object
-      var sampleDataRef = Addin.GetDataReferenceFromContainer(context, Container, "MaterialDesigner");
-      var mdDataObj = context.Project.Bind<Melmedex.MaterialDesigner.Core.DataModel.MaterialDesignerDataObject>(sampleDataRef);
+      var mdDataRef = Addin.GetDataReferenceFromContainer(context, Container, "MaterialDesigner");
+      var mdDataObj = context.Project.Bind<Melmedex.MaterialDesigner.Core.DataModel.MaterialDesignerDataObject>(mdDataRef);
 
       //set geometry cell as updating
-      Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.SetProperty(context, sampleDataRef, "IsGeomCellUpdating", true);
-      using (new UpdateMaterialDesignerCommandDisposer(context, sampleDataRef))
+      Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.SetProperty(context, mdDataRef, "IsGeomCellUpdating", true);
+      using (new UpdateMaterialDesignerCommandDisposer(context, mdDataRef))
       {
-        var isMDRunningOnDisposerEntry = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<bool>(context, sampleDataRef, "IsRunning");
+        var isMDRunningOnDisposerEntry = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<bool>(context, mdDataRef, "IsRunning");
         //Refresh the calculator file based on current multivalues
         var refreshCommand = new Melmedex.MaterialDesigner.Core.Commands.RefreshMD();
         refreshCommand.SetContainer(Container);
@@ -60,7 +60,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         refreshCommand.Execute(context);
 
         //Start the calculator, load the expected file, and ensure material assignments are accessible        
-        var md_already_running = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<bool>(context, sampleDataRef, "IsRunning");
+        var md_already_running = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<bool>(context, mdDataRef, "IsRunning");
         var filepath = new Output<string>();
         GetGeometryFile.InvokeAndWait(context, Container, filepath);
 
@@ -81,7 +81,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         var transferFileType = Melmedex.Core.FileManagement.Queries.GetFileTypeOfFileQuery.InvokeAndWait(context, Path.Combine(addin_loc, "MatML_out.xml"));
 
         //Check the update worked
-        State entityState = (State)GetEntityPropertyQuery.InvokeAndWait(context, sampleDataRef, "ObjectState");
+        State entityState = (State)GetEntityPropertyQuery.InvokeAndWait(context, mdDataRef, "ObjectState");
         if (entityState != State.Healthy)
         {
           if (entityState == State.Editing)
@@ -114,15 +114,15 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         }
       }
       //End of disposer
-      string fileName = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<string>(context, sampleDataRef, "GeometryFilePath");
+      string fileName = Melmedex.Addins.Infrastructure.StaticHelpers.DataModelHelper.GetProperty<string>(context, mdDataRef, "GeometryFilePath");
       if (Addin.GetDPUpdateMgr().IsOptimized && Addin.IsDesignPointFile(context, fileName))
       {
-        Addin.saveModel(context, sampleDataRef, mdDataObj.GeometryFilePath, false);
+        Addin.saveModel(context, mdDataRef, mdDataObj.GeometryFilePath, false);
       }
       var geometryCellState = MaterialDesignerDataStatusQuery.InvokeAndWait(context, Container).State;
       if (geometryCellState == State.UpToDate)
       {
-        Addin.SetState(context, sampleDataRef, State.Healthy, "ObjectState");
+        Addin.SetState(context, mdDataRef, State.Healthy, "ObjectState");
       }
       else
       {

@@ -34,79 +34,79 @@ namespace Melmedex.MaterialDesigner.Core.Queries
         {
             IDataContainer container = context.Project.GetContainerObject(this.Container, "MaterialDesignerMagicKey");
             TypeNamePair dobjName = new TypeNamePair("MaterialDesigner", "MaterialDesignerDataObject");
-            DataObjectContainer container2 = container as DataObjectContainer;
-            DataObject obj2 = container2.GetDataObject(dobjName);
-            SchematicState state_Gen = SchematicState.Invalid;
-            if (obj2 != null)
+            DataObjectContainer dataObjectContainer = container as DataObjectContainer;
+            DataObject dataObject = dataObjectContainer.GetDataObject(dobjName);
+            SchematicState schematicState = SchematicState.Invalid;
+            if (dataObject != null)
             {
-                MaterialDesignerDataObject mObj = obj2 as MaterialDesignerDataObject;
-                if (mObj != null)
+                MaterialDesignerDataObject mdDataObject = dataObject as MaterialDesignerDataObject;
+                if (mdDataObject != null)
                 {
-                    string sObj_GeometryFileName = "";
-                    string sObj_State = "";
+                    string geometryFilePath = "";
+                    string quickHelpId = "";
                     using (context.ContainerReadLock(this.Container))
                     {
-                        sObj_GeometryFileName = (string) mObj.GetProperty("GeometryFilePath");
+                        geometryFilePath = (string) mdDataObject.GetProperty("GeometryFilePath");
                     }
                     if (this.State != null)
                     {
-                        int objectState = mObj.ObjectState;
-                        if (sObj_GeometryFileName == "")
+                        int objectState = mdDataObject.ObjectState;
+                        if (geometryFilePath == "")
                         {
-                            state_Gen = SchematicState.Blocked;
-                            sObj_State = "wb2qh_geomcell";
+                            schematicState = SchematicState.Blocked;
+                            quickHelpId = "wb2qh_geomcell";
 
                             if (objectState == 4)
                                 objectState = 5;
                         }
                         else
                         {
-                            state_Gen = SchematicState.Invalid;
-                            sObj_State = "wb2qh_uptodate";
+                            schematicState = SchematicState.Invalid;
+                            quickHelpId = "wb2qh_uptodate";
                         }
                         switch (objectState)
                         {
                             case 0:
-                                state_Gen = SchematicState.Invalid;
-                                sObj_State = "wb2qh_uptodate";
+                                schematicState = SchematicState.Invalid;
+                                quickHelpId = "wb2qh_uptodate";
                                 break;
 
                             case 1:
-                                state_Gen = SchematicState.Valid;
+                                schematicState = SchematicState.Valid;
                                 break;
 
                             case 2:
-                                state_Gen = SchematicState.InProcess;
-                                sObj_State = "wb2qh_geomcell_ur";
+                                schematicState = SchematicState.InProcess;
+                                quickHelpId = "wb2qh_geomcell_ur";
                                 break;
 
                             case 3:
-                                state_Gen = SchematicState.Suprressed;
-                                sObj_State = "wb2qh_geomcell_rr";
+                                schematicState = SchematicState.Suprressed;
+                                quickHelpId = "wb2qh_geomcell_rr";
                                 break;
 
                             case 4:
-                                state_Gen = SchematicState.RefreshRequired;
+                                schematicState = SchematicState.RefreshRequired;
                                 break;
 
                             case 5:
-                                state_Gen = SchematicState.Blocked;
-                                sObj_State = "wb2qh_geomcell_ar";
+                                schematicState = SchematicState.Blocked;
+                                quickHelpId = "wb2qh_geomcell_ar";
                                 break;
 
                             case 6:
-                                state_Gen = SchematicState.WarningExists;
+                                schematicState = SchematicState.WarningExists;
                                 break;
 
                             case 7:
-                                state_Gen = SchematicState.ErrorExists;
+                                schematicState = SchematicState.ErrorExists;
                                 break;
 
                             case 8:
-                                state_Gen = SchematicState.NotDefined;
+                                schematicState = SchematicState.NotDefined;
                                 break;
                         }
-                        this.State.Set(new Melmedex.ProjectSchematic.Queries.ComponentState(state_Gen, sObj_State));
+                        this.State.Set(new Melmedex.ProjectSchematic.Queries.ComponentState(schematicState, quickHelpId));
                     }
                 }
             }
