@@ -1,4 +1,4 @@
-// Namespaces of the add-in that its files name in using directives and hold nothing yet.
+// Namespaces of the add-in that its files name in using directives and hold nothing.
 namespace Melmedex.MaterialDesigner.Core.Exceptions { }
 namespace Melmedex.MaterialDesigner.Core.Events { }
 namespace Melmedex.MaterialDesigner.Core.Parameters { }

@@ -55,6 +55,7 @@ using Melmedex.MaterialDesigner.Core.Commands;
 using Melmedex.MaterialDesigner.Core.DataModel;
 using Melmedex.MaterialDesigner.Core.Events;
 using Melmedex.MaterialDesigner.Core.Queries;
+using Melmedex.MaterialDesigner.Core.Infrastructure;
 using System.Reflection;
 using Melviren.Common.Utilities;
 using Melviren.ParameterManager;
@@ -176,7 +177,7 @@ namespace Melmedex.MaterialDesigner.Core
                     MaterialDesignerDataObject mdDataObj = args.Context.Project.Bind<MaterialDesignerDataObject>(mdDataRef);
                     if (mdDataObj.GeometryEditor.IsRunning())
                     {
-                        mdDataObj.GeometryEditor.UpdateAllWB2ToEditorPreferences( args.Context, (Dictionary<string, object>)args.WB1Preferences);
+                        mdDataObj.GeometryEditor.UpdateAllWB2ToEditorPreferences( args.Context, args.WB1Preferences);
                     }
                 }
             }
@@ -291,12 +292,12 @@ namespace Melmedex.MaterialDesigner.Core
             context.ReKeyContainer(reference, "MaterialDesignerMagicKey");
 
             // Check path for slashes
-            DataReference magicKey = GetDataReferenceFromContainer(context.CommandContext, reference, "MaterialDesigner");
-            string filePath = DataModelHelper.GetProperty<string>( context.CommandContext, magicKey, "GeometryFilePath");
+            DataReference mdDataRef = GetDataReferenceFromContainer(context.CommandContext, reference, "MaterialDesigner");
+            string filePath = DataModelHelper.GetProperty<string>( context.CommandContext, mdDataRef, "GeometryFilePath");
             string newPath =  EnsureCorrectOSPathSeparators(filePath); 
             if (newPath != filePath)
             {
-               DataModelHelper.SetProperty<string>(context.CommandContext, magicKey, "GeometryFilePath", newPath);
+               DataModelHelper.SetProperty<string>(context.CommandContext, mdDataRef, "GeometryFilePath", newPath);
             }
             if (ListOperations.IsEmpty(container.GetDataEntitiesByType("MatML31")))
             {
@@ -396,8 +397,7 @@ namespace Melmedex.MaterialDesigner.Core
                     // This does not work for SLES11 linux
                     if (!ApplicationConfiguration.DefaultConfiguration.IsUnix)
                     {
-                        object objMgmr = MiniCom.MelvirenCoCreateInstance(typeof(DSPlugInMgr), IntPtr.Zero);
-                        StaticHelper._PlugInMgr = Marshal.GetObjectForIUnknown((IntPtr)objMgmr) as IPmPlugInMgr;
+                        StaticHelper._PlugInMgr = Marshal.GetObjectForIUnknown(MiniCom.MelvirenCoCreateInstance(typeof(DSPlugInMgr), IntPtr.Zero)) as IPmPlugInMgr;
                     }
                 }
                 catch (Exception)
@@ -471,7 +471,7 @@ namespace Melmedex.MaterialDesigner.Core
         {
             string retval = string.Empty;
             //	Length
-            if (UnitType == 1)
+            if (UnitType == (int)MaterialDesignerState.UnitType.Length)
             {
                 switch (Unit)
                 {
@@ -497,7 +497,7 @@ namespace Melmedex.MaterialDesigner.Core
             }
 
             //	Angle
-            if (UnitType == 2)
+            if (UnitType == (int)MaterialDesignerState.UnitType.Angle)
             {
                 if (Unit == 1)
                 {
@@ -678,7 +678,7 @@ namespace Melmedex.MaterialDesigner.Core
 
                 if (mdDataObj != null)
                 {
-                    int osCurrent = (int)((MaterialDesignerDataObject)mdDataObj).ObjectState;
+                    int osCurrent = mdDataObj.ObjectState;
                     int nState = ConvertEnumState2IntObjectState(s);
                     bool bStateChanged = (osCurrent != nState);
 
@@ -915,9 +915,7 @@ namespace Melmedex.MaterialDesigner.Core
             }
 
             System.Diagnostics.Debug.Assert(workConnection.Count == 1);
-            DataReference DR = ListOperations.First(ProjectSchematicHelper.GetDataReferencesByType(context, (DataContainerReference)workConnection[0], entityType));
-        
-            return DR;
+            return ListOperations.First(ProjectSchematicHelper.GetDataReferencesByType(context, workConnection[0], entityType));
         }
 
         internal static void throwExceptionIfGeometryAppBusy(IProtectedContext context, DataReference mdDataRef)
@@ -1047,7 +1045,7 @@ namespace Melmedex.MaterialDesigner.Core
             string sCurOpenFile = mdDataObj.GeometryEditor.GetModelFile();
             
             bool isSCModelFile = geomFileRef != null && !string.IsNullOrEmpty(sCurOpenFile) && File.Exists(sCurOpenFile);
-            bool isMDFile = !IsMDAddinFile(context, sCurOpenFile);
+            bool isNotMDAddinFile = !IsMDAddinFile(context, sCurOpenFile);
 
             // Check if model can be saved without changing the model associations
             if (string.IsNullOrEmpty(sCurOpenFile) ||
@@ -1063,7 +1061,7 @@ namespace Melmedex.MaterialDesigner.Core
             {
                 // If the geometry application file exists, move it to backup since it is going to be replaced by the new file.
                 if (isSCModelFile &&
-                    !isMDFile &&
+                    !isNotMDAddinFile &&
                     targetFile == sCurOpenFile)
                 {
                     context.Project.FileManager.MoveFileToBackup(sCurOpenFile);
@@ -1098,23 +1096,23 @@ namespace Melmedex.MaterialDesigner.Core
         internal static string GetFileSuffix(string filename)
         {
             int index = filename.LastIndexOf('.');
-            string sufferStr = "";
+            string suffixStr = "";
             if (index >= 0)
             {
-                sufferStr = filename.Substring(index + 1).ToUpper();
-                if (Char.IsDigit(sufferStr[0])&&sufferStr!="3DM"&&sufferStr!="3DXML")
+                suffixStr = filename.Substring(index + 1).ToUpper();
+                if (Char.IsDigit(suffixStr[0])&&suffixStr!="3DM"&&suffixStr!="3DXML")
                 {
                     string subname = filename.Substring(0, index);
                     index = subname.LastIndexOf('.');
                     if (index >=0)
                     {
-                        sufferStr = subname.Substring(index + 1).ToUpper();
+                        suffixStr = subname.Substring(index + 1).ToUpper();
                     }
                 
                 }
                
             }            
-            return sufferStr;
+            return suffixStr;
         }
 
         // Update Parameters. We need to invalidate the Parameters if any parameter fails.
@@ -1141,13 +1139,13 @@ namespace Melmedex.MaterialDesigner.Core
                 units[curidx++] = unitInt;
             }
 
-            var mdDataObj = (MaterialDesignerDataObject)context.Project.Bind<MaterialDesignerDataObject>(mdDataObjectRef);
+            var mdDataObj = context.Project.Bind<MaterialDesignerDataObject>(mdDataObjectRef);
 
             bool updatedTheParameterValues = true;
            
-            bool hadReaderRoutedFails = false;
+            bool parameterValuesChanged = false;
           
-            mdDataObj.GeometryEditor.UpdateParameters(newParams, units, out updatedTheParameterValues, out hadReaderRoutedFails);          
+            mdDataObj.GeometryEditor.UpdateParameters(newParams, units, out updatedTheParameterValues, out parameterValuesChanged);          
             DataModelHelper.SetProperty(context, mdDataObjectRef, "AreParametersOutOfDate", false);
             LastParameterUpdateSucceeded = updatedTheParameterValues;
 
@@ -1166,7 +1164,7 @@ namespace Melmedex.MaterialDesigner.Core
                 // Update the CAD and param error state.
                 SetState(context, mdDataObjectRef, State.Outdated, "ObjectState");
             }
-            return new ParameterUpdateResult(hadReaderRoutedFails, updatedTheParameterValues);
+            return new ParameterUpdateResult(parameterValuesChanged, updatedTheParameterValues);
         }
 
         internal class ParameterUpdateResult
@@ -1211,14 +1209,14 @@ namespace Melmedex.MaterialDesigner.Core
         // Strip the number from the character+number string, e.g. A23 -->A
         public static string StripNumber(string input)
         {
-            int inputlengh = input.Length;
+            int inputLength = input.Length;
             int lastAlphabet = 1;
 
-            if (inputlengh > 1)
+            if (inputLength > 1)
             {
-                for (lastAlphabet = 1; lastAlphabet <= inputlengh; lastAlphabet++)
+                for (lastAlphabet = 1; lastAlphabet <= inputLength; lastAlphabet++)
                 {
-                    int index = inputlengh - lastAlphabet;
+                    int index = inputLength - lastAlphabet;
                     string lastc = input.Substring(index, 1);
                     if (lastc.CompareTo("0") > -1 && lastc.CompareTo("9") < 1)
                     {
@@ -1230,7 +1228,7 @@ namespace Melmedex.MaterialDesigner.Core
                     }
                 }
             }
-            string output = input.Substring(0, inputlengh - lastAlphabet + 1);
+            string output = input.Substring(0, inputLength - lastAlphabet + 1);
             return output;
         }
         //
@@ -1240,8 +1238,7 @@ namespace Melmedex.MaterialDesigner.Core
         public static string UnitInt2String(int nUnitType, int nUnit)
         {
             string unitString = string.Empty;
-            int unitTypeText = 10 * nUnitType + nUnit;
-            switch (unitTypeText)
+            switch (10 * nUnitType + nUnit)
             {
                 case 11: unitString = "m"; break;
                 case 13: unitString = "cm"; break;
@@ -1294,7 +1291,7 @@ namespace Melmedex.MaterialDesigner.Core
         internal static DataReference RegisterGeometryFile(IFullContext context, DataContainerReference container, string filePath)
         {
             DataReference mdDataRef = GetDataReferenceFromContainer(context, container, "MaterialDesigner");
-            DataReferenceSet dframewareFilesForContainer = GetFilesForContainerQuery.InvokeAndWait(context, container);
+            DataReferenceSet filesForContainer = GetFilesForContainerQuery.InvokeAndWait(context, container);
             DataReference geomFileRef = null;
             bool hasFileBeenDeleted = false;
             try
@@ -1308,7 +1305,7 @@ namespace Melmedex.MaterialDesigner.Core
 
             if (!hasFileBeenDeleted)
             {
-                if ((geomFileRef == null) || !dframewareFilesForContainer.Contains(geomFileRef))
+                if ((geomFileRef == null) || !filesForContainer.Contains(geomFileRef))
                 {
                     DataReference scFileTypeDataRef = GetFileTypeQuery.InvokeAndWait(context, "GeometryFileType");
                     RegisteredFileInfo newFileInfo = new RegisteredFileInfo(filePath);
@@ -1380,13 +1377,13 @@ namespace Melmedex.MaterialDesigner.Core
                     {
                         string oldFilename = Path.GetFileName(repairableImportedFilePaths[i]);
                         string newFilename = Path.GetFileName(repairedImportedFilePaths[i]);
-                        bool oldExtension = oldFilename.Equals(newFilename,StringComparison.CurrentCultureIgnoreCase);
+                        bool isSameFileName = oldFilename.Equals(newFilename,StringComparison.CurrentCultureIgnoreCase);
 
-                        if (!oldExtension)
+                        if (!isSameFileName)
                         {
                             ++numBadPaths;
                         }
-                        mdDataObj.GeometryEditor.RepairImportAttachFeatureSource(repairableImportedFilePaths[i], repairedImportedFilePaths[i], oldExtension);
+                        mdDataObj.GeometryEditor.RepairImportAttachFeatureSource(repairableImportedFilePaths[i], repairedImportedFilePaths[i], isSameFileName);
                     }
                 }
             }
@@ -1399,8 +1396,8 @@ namespace Melmedex.MaterialDesigner.Core
             DataReference mdDataRef = GetDataReferenceFromContainer(context, container, "MaterialDesigner");
             DataReference geomFileRef = DataModelHelper.GetProperty<DataReference>(context, mdDataRef, "GeomFileReference");
 
-            DataReferenceSet dframewareFiles = GetFilesForContainerQuery.InvokeAndWait(context, container);
-            foreach (DataReference iGeomFileRef in dframewareFiles)
+            DataReferenceSet containerFiles = GetFilesForContainerQuery.InvokeAndWait(context, container);
+            foreach (DataReference iGeomFileRef in containerFiles)
             {
                 bool deleteImportFileAndParent = false;
 
@@ -1762,8 +1759,7 @@ namespace Melmedex.MaterialDesigner.Core
         {
             GeometryApplicationConnectionObject aConn = null;
             StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(guid, out aConn);
-            bool isBusy = (aConn != null) ? aConn.IsGeometryAppBusy : false;
-            return isBusy;
+            return (aConn != null) ? aConn.IsGeometryAppBusy : false;
         }
 
         public static bool IsSCBusy(IProtectedContext context, DataReference mdDataRef)
@@ -1810,8 +1806,8 @@ namespace Melmedex.MaterialDesigner.Core
                 return false;
             }
 
-            string sufferStr = filename.Substring(fileNameLen - 5).ToUpper();
-            if (sufferStr == "SCDOC")
+            string suffixStr = filename.Substring(fileNameLen - 5).ToUpper();
+            if (suffixStr == "SCDOC")
             {
                 return true;
             }
@@ -1871,7 +1867,7 @@ namespace Melmedex.MaterialDesigner.Core
             {
                 case 1:
                     {
-                        XmlNode SCInfoNode = (XmlNode)SCInfoNodeList.Item(0);
+                        XmlNode SCInfoNode = SCInfoNodeList.Item(0);
                         if (SCInfoNode != null)
                         {
                             string scConfigured = (SCInfoNode.Attributes["Configured"] != null) ? SCInfoNode.Attributes["Configured"].Value : "True";

@@ -63,7 +63,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
             try
             {
                 DataReference dataref = Addin.GetDataReferenceFromContainer(context, MaterialDesignerContainer, "MaterialDesigner");
-                MaterialDesignerDataObject data_obj = context.Project.Bind<MaterialDesignerDataObject>(dataref);
+                MaterialDesignerDataObject mdDataObj = context.Project.Bind<MaterialDesignerDataObject>(dataref);
 
                 filePath = dataref.GetProperty<string>(context, "GeometryFilePath");
                 string pluginName = dataref.GetProperty<string>(context, "PlugInName");
@@ -75,7 +75,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 {
                     if (!string.IsNullOrEmpty(filePath) &&
                         !File.Exists(filePath) &&
-                        !data_obj.IsRunning)
+                        !mdDataObj.IsRunning)
                     {
                         throw new FileNotFoundException("File Not Found");
                     }
@@ -83,48 +83,47 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
                 //if the geometry file path is specified then let the MD come up, we are loading a file
                 //else if we are started in batch mode then come up as well
-                bool bWaitForGeometry = !Interactive;
-                bool bStartFirstTime = !string.IsNullOrEmpty(filePath) || !Interactive;
+                bool startInBatchMode = !Interactive;
+                bool suppressUnitBox = !string.IsNullOrEmpty(filePath) || !Interactive;
 
-                int startingExit = Start.InvokeAndWait(context, 
+                int startStatus = Start.InvokeAndWait(context, 
                                         MaterialDesignerContainer, 
-                                        bWaitForGeometry, 
-                                        bStartFirstTime, 
+                                        startInBatchMode, 
+                                        suppressUnitBox, 
                                         null, 
                                         StartupArguments);
 
                 //if the start blows then just get out - don't go ahead and do whatever else was being done
-                if (startingExit == 1)
+                if (startStatus == 1)
                 {
                     return;
                 }
 
                 int geomOpenStatus = -1;
-                if (data_obj.IsRunning)
+                if (mdDataObj.IsRunning)
                 {
 
                     if (bValidSCDOCFileName)
                     {
-                        geomOpenStatus = data_obj.GeometryEditor.Open(filePath);
+                        geomOpenStatus = mdDataObj.GeometryEditor.Open(filePath);
                         if (geomOpenStatus != 0)
                         {
                             Addin.SetState(context, dataref, State.ObjectStateNeedsRefreshOrUpdate, "ObjectState");
                             return;
                         }
-                        string returnedPluginName = data_obj.GeometryEditor.GetPlugInInstance();
+                        string returnedPluginName = mdDataObj.GeometryEditor.GetPlugInInstance();
 
                         //if the plugin has changed from what we think it was then reset the pluginname
                         string propertyPluginName = dataref.GetProperty<string>(context, "PlugInName");
                         if (returnedPluginName != propertyPluginName)
                         {
-                            data_obj.PlugInName = returnedPluginName;
+                            mdDataObj.PlugInName = returnedPluginName;
                         }
                     }
 
-                    var objstate = dataref.GetProperty<int>(context, "ObjectState");
-                    data_obj.ObjectStateAtLastSave = objstate;
+                    mdDataObj.ObjectStateAtLastSave = dataref.GetProperty<int>(context, "ObjectState");
                     //Start up modeler interface
-                    data_obj.GeometryEditor.RegisterFiles();
+                    mdDataObj.GeometryEditor.RegisterFiles();
                 }
             }
             catch (FileNotFoundException)

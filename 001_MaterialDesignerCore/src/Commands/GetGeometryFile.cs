@@ -213,7 +213,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public string InvokeAndWait(Melmedex.Core.Commands.IProtectedContext context)
         {
-            if ((object)GeometryFilePath == null)
+            if (GeometryFilePath == null)
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
@@ -224,7 +224,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.Commands.IProtectedContext context)
         {
-            if ((object)GeometryFilePath == null)
+            if (GeometryFilePath == null)
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
@@ -235,7 +235,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public string InvokeAndWait(Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.Commands.IProtectedContext context)
         {
-            if ((object)GeometryFilePath == null)
+            if (GeometryFilePath == null)
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }
@@ -246,7 +246,7 @@ namespace Melmedex.MaterialDesigner.Core.Commands
         [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
         public Melmedex.Core.Commands.Output<string> InvokeAsync(Melmedex.Core.ProgressMonitoring.IProgressMonitor progressMonitor, Melmedex.Core.Commands.IProtectedContext context)
         {
-            if ((object)GeometryFilePath == null)
+            if (GeometryFilePath == null)
             {
                 SetGeometryFilePath(new Melmedex.Core.Commands.Output<string>());
             }

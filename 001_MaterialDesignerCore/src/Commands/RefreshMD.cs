@@ -101,7 +101,6 @@ namespace Melmedex.MaterialDesigner.Core.Commands
 
                                 // Consume the data from EngineeringData
                                 DataReference engDataToTransferToMD = TransferDataHelper.RetrieveData(context, upstreamConnection.Key, upstreamConnection.Value);
-                                DataReference associatedMDDataRef = engDataToTransferToMD;
                                 Guid connectionKey = upstreamConnection.Value;
 
                                 var output = new Output<DataReference>();
@@ -111,23 +110,23 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                                     {"ConnectionKey", connectionKey},
                                     {"Data", output}
                                 };
-                                context.InvokeMethodAndWait(associatedMDDataRef, "RetrieveData", argumentDictionary);
+                                context.InvokeMethodAndWait(engDataToTransferToMD, "RetrieveData", argumentDictionary);
 
-                                DataReference retrivedDataObject = output.Get();
-                                if (retrivedDataObject != null)
+                                DataReference retrievedDataObject = output.Get();
+                                if (retrievedDataObject != null)
                                 {
-                                    string dataName = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container);
+                                    string systemDirectoryName = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container);
                                     string mdDirectory = null;
-                                    if (!string.IsNullOrEmpty(dataName))
+                                    if (!string.IsNullOrEmpty(systemDirectoryName))
                                     {
-                                        mdDirectory = context.Project.FileManager.GetActiveAddinDirectoryPath(dataName, "MD");
+                                        mdDirectory = context.Project.FileManager.GetActiveAddinDirectoryPath(systemDirectoryName, "MD");
                                     }
                                     Utilities.BackupFile(context, Path.Combine(mdDirectory, "material.engd"), true);
 
                                     DataReference engDataTransferRef;
-                                    using (context.ContainerReadLock(retrivedDataObject.Container))
+                                    using (context.ContainerReadLock(retrievedDataObject.Container))
                                     {
-                                        engDataTransferRef = (DataReference)context.Project.GetProperty(retrivedDataObject, "TransferFile");
+                                        engDataTransferRef = (DataReference)context.Project.GetProperty(retrievedDataObject, "TransferFile");
                                     }
 
                                     string transferFilePath;

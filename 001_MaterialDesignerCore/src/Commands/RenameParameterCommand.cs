@@ -56,14 +56,14 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 DataReferenceSet parameters =
                     ParameterManager.Queries.GetAllParametersForContainerQuery.InvokeAndWait(MaterialDesignerDataRef.Container);
 
-                List<DataReference> parameternew = parameters.Where(candidate =>
+                List<DataReference> matchingParameters = parameters.Where(candidate =>
                                     GetEntityPropertyQuery.InvokeAndWait(candidate, "DisplayText") as string ==
                                     ParameterName).ToList();
 
-                if (parameternew.Count != 1) //Only perform this rename if there is 1 and only 1 parameter
+                if (matchingParameters.Count != 1) //Only perform this rename if there is 1 and only 1 parameter
                     return;
 
-                DataReference parameter = parameternew[0];
+                DataReference parameter = matchingParameters[0];
 
                 DataContainerReference container = parameter.Container;
                 using (context.ContainerWriteLock(container))
@@ -71,20 +71,20 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                     context.Project.SetProperty(parameter, "DisplayText", NewName);
                 }
 
-                IEnumerable<DataReference> paraRefsnew =
+                IEnumerable<DataReference> parameterAdapterRefs =
                     StaticHelpers.ProjectSchematicHelper.GetDataReferencesByType(context, MaterialDesignerDataRef.Container,
                                                     "ParameterAdapter");
 
                 // Re-query the paramer references after we have updated the reference that we are looking for
-                foreach (DataReference DataRefparameter in paraRefsnew)
+                foreach (DataReference parameterAdapterRef in parameterAdapterRefs)
                 {
                     //Query the parameter name of each adapter ref and assign the new
                     // name to those that match the old one
-                    String paramName = StaticHelpers.DataModelHelper.GetProperty<String>(context, DataRefparameter,
+                    String paramName = StaticHelpers.DataModelHelper.GetProperty<String>(context, parameterAdapterRef,
                                                                             "ParameterName");
                     if (paramName == ParameterName)
                     {
-                        context.Project.SetProperty(DataRefparameter, "ParameterName", NewName);
+                        context.Project.SetProperty(parameterAdapterRef, "ParameterName", NewName);
                     }
                 }
             }

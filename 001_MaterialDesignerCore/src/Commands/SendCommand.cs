@@ -56,11 +56,11 @@ namespace Melmedex.MaterialDesigner.Core.Commands
                 string ext = ".scjournal";
                 if (Language == "Python")
                 ext = ".py";
-                string temp = context.Project.FileManager.GetProjectTemporaryDirectoryPath() + System.IO.Path.DirectorySeparatorChar + Guid.NewGuid().ToString() + ext;
-                System.IO.File.WriteAllText(temp, Command);
+                string scriptFilePath = context.Project.FileManager.GetProjectTemporaryDirectoryPath() + System.IO.Path.DirectorySeparatorChar + Guid.NewGuid().ToString() + ext;
+                System.IO.File.WriteAllText(scriptFilePath, Command);
                 MaterialDesignerDataObject mddo = context.Project.Bind<MaterialDesignerDataObject>(reference);
-                mddo.GeometryEditor.RunScript(temp, true);
-                System.IO.File.Delete(temp);
+                mddo.GeometryEditor.RunScript(scriptFilePath, true);
+                System.IO.File.Delete(scriptFilePath);
             }
         }
 

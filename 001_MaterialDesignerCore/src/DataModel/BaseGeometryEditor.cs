@@ -20,7 +20,7 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
             Guid = _materialDesignerDataObject.Guid;
         }
 
-        public virtual void ResetMaterialDesingerDataObject(IFullContext context, DataReference mdDataObjectRef)
+        public virtual void ResetMaterialDesignerDataObject(IFullContext context, DataReference mdDataObjectRef)
         {
             _materialDesignerDataObject.GeometryEditor = null;
             _materialDesignerDataObject = context.Project.Bind<MaterialDesignerDataObject>(mdDataObjectRef);

@@ -22,12 +22,11 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
         {
             get
             {
-                MaterialDesignerCallbackHelper spaceClaimCallbacHelper = null;
+                MaterialDesignerCallbackHelper callbackHelper = null;
                 Guid guid = new Guid(Guid);
-                bool bFound = Addin.StaticHelper._SpaceClaimCallbackHelpers.TryGetValue(guid, out spaceClaimCallbacHelper);
-                if (bFound == true)
+                if (Addin.StaticHelper._SpaceClaimCallbackHelpers.TryGetValue(guid, out callbackHelper) == true)
                 {
-                    return spaceClaimCallbacHelper;
+                    return callbackHelper;
                 }
                 else
                 {

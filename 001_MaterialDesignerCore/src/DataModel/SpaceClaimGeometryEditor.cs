@@ -86,8 +86,7 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
             arguments += (arguments.Contains("/incubator=") ? "," : " /incubator=") + "\"Melmedex Meshing, Blocking, ST\"";
             arguments += " /addins=\"MaterialDesigner\",\"MaterialDesignerConnector\"";
 
-            var useWbUnits = GetPreferenceValueQuery.InvokeAndWait(context, "GeometryUseWBLanguageInSpaceClaim");
-            bool useWbLanguage = (bool)useWbUnits;
+            bool useWbLanguage = (bool)GetPreferenceValueQuery.InvokeAndWait(context, "GeometryUseWBLanguageInSpaceClaim");
             
             var handle = StartMD.InvokeAndWait(context, callbackProviderRef, container.Name, _materialDesignerDataObject.GeometryFilePath,
                                                 _materialDesignerDataObject.TemporaryPlugInName, _startInBatchMode, installDir, useWbLanguage,  arguments);
@@ -97,8 +96,7 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
                     (context, handle, "SpaceClaimHelper");
 
                 GeometryApplicationConnectionObject connObj = null;
-                bool b = Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(new Guid(guid), out connObj);
-                if (b == false)
+                if (Addin.StaticHelper._GeometryApplicationConnectionObjects.TryGetValue(new Guid(guid), out connObj) == false)
                 {
                     connObj = new GeometryApplicationConnectionObject();
                     connObj.Guid = new Guid(guid);
@@ -134,7 +132,7 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
                     callbackHelper.setMaterialDesignerDataReference(duplicatedMaterialDesignerDataObjectRef);
                     Addin.StaticHelper._GeometryApplicationConnectionObjects.Add(newGuid, connObj);
                     Addin.StaticHelper._SpaceClaimCallbackHelpers.Add(newGuid, callbackHelper);
-                    ResetMaterialDesingerDataObject(context, duplicatedMaterialDesignerDataObjectRef);
+                    ResetMaterialDesignerDataObject(context, duplicatedMaterialDesignerDataObjectRef);
 
                     if (File.Exists(duplicatedCellFile))
                     {
@@ -268,9 +266,8 @@ namespace Melmedex.MaterialDesigner.Core.DataModel
 
         public override void RemoveParametersCreatedDuringTheSession(Guid dataRefGuid)
         {
-            ISpaceClaimCallbackHelper spaceClaimCallbacHelper = Addin.StaticHelper._SpaceClaimCallbackHelpers[dataRefGuid];
-            MaterialDesignerCallbackHelper obj = spaceClaimCallbacHelper as MaterialDesignerCallbackHelper;
-            obj.RemoveParametersCreatedDuringTheSession();
+            MaterialDesignerCallbackHelper callbackHelper = Addin.StaticHelper._SpaceClaimCallbackHelpers[dataRefGuid];
+            callbackHelper.RemoveParametersCreatedDuringTheSession();
         }
 
 

@@ -23,12 +23,12 @@ namespace Melmedex.MaterialDesigner.Core.Preferences
 
         private void Define()
         {
-            PreferenceCategoryEntity category1 = _creator.AddCategory(null, "MaterialDesigner", Message.MarkAsTranslatable("Material Designer"));
-            category1.IsBranch = true;
-            category1.Columns = 2;            
+            PreferenceCategoryEntity mdCategory = _creator.AddCategory(null, "MaterialDesigner", Message.MarkAsTranslatable("Material Designer"));
+            mdCategory.IsBranch = true;
+            mdCategory.Columns = 2;            
 
-            PreferenceCategoryEntity category2 = _creator.AddCategory(category1, "MaterialDesignerGeneralPreferences", Message.MarkAsTranslatable("General Options"));
-            CreatePreferenceBoolean(category2, "MaterialDesignerMyBoolean", Message.MarkAsTranslatable("My Boolean"), true, new string[] { null, "MaterialDesignerMyBoolean", "False" });
+            PreferenceCategoryEntity generalCategory = _creator.AddCategory(mdCategory, "MaterialDesignerGeneralPreferences", Message.MarkAsTranslatable("General Options"));
+            CreatePreferenceBoolean(generalCategory, "MaterialDesignerMyBoolean", Message.MarkAsTranslatable("My Boolean"), true, new string[] { null, "MaterialDesignerMyBoolean", "False" });
        
         }
 
