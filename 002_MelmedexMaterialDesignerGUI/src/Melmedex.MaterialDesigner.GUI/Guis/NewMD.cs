@@ -90,8 +90,8 @@ namespace Melmedex.MaterialDesigner.GUI
                     }
                     else
                     {                        
-                        IComponentSelection cSelection2 = context.View.GetSingleUISelection<IComponentSelection>();
-                        if (cSelection2.IsSharingSlave())
+                        IComponentSelection cSelection = context.View.GetSingleUISelection<IComponentSelection>();
+                        if (cSelection.IsSharingSlave())
                         {
                             context.Enabled = false;
                         }
