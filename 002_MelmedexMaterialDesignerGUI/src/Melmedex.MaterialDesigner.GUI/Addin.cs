@@ -210,9 +210,7 @@ namespace Melmedex.MaterialDesigner.GUI
                         var dataReferences = Melmedex.Addins.Infrastructure.StaticHelpers.ProjectSchematicHelper.GetDataReferencesByType(context.QueryContext, container, "MaterialDesigner");
                         foreach (var dataReference in dataReferences)
                         {
-                            MaterialDesignerDataObject geometryEditor = null;
-                            geometryEditor = project.Bind<MaterialDesignerDataObject>(dataReference);
-                            isGeometryEditorRunning = geometryEditor.IsRunning;
+                            isGeometryEditorRunning = project.Bind<MaterialDesignerDataObject>(dataReference).IsRunning;
                             break;
                         }
                     }
