@@ -123,29 +123,29 @@ namespace Melmedex.MaterialDesigner.GUI
         /// <returns></returns>
         internal static bool IsMaterialDesignerContainerSelected(Melmedex.UI.Views.View view, IReadDataModel project)
         {
-            bool IsMDEditEnabled = false;
+            bool isMDContainerSelected = false;
             foreach (var dcr in view.GetSelection<DataContainerReference>().Items)
             {
                 try
                 {
                     if (project.GetContainerType(dcr) == "Melmedex.MaterialDesigner.Core.Addin:MaterialDesigner")
                     {
-                        IsMDEditEnabled = true;
+                        isMDContainerSelected = true;
                     }
                     else
                     {
-                        IsMDEditEnabled = false;
+                        isMDContainerSelected = false;
                         break;
                     }
                 }
                 catch (Exception)
                 {
-                    IsMDEditEnabled = false;
+                    isMDContainerSelected = false;
                     break;
                 }
             }
 
-            return IsMDEditEnabled;
+            return isMDContainerSelected;
         }
 
         /// <summary>
