@@ -86,21 +86,21 @@ namespace Melmedex.MaterialDesigner.Connector
             Trace.WriteLine("Assembly resolve (Connector, AppDomain=" + AppDomain.CurrentDomain.FriendlyName + "): " + args.Name);
             var assemblyName = new AssemblyName(args.Name);
             string name = assemblyName.Name;
-            var awp_root191 = Environment.GetEnvironmentVariable("AWP_ROOT182");
-            if (awp_root191 != null &&
+            var awpRoot = Environment.GetEnvironmentVariable("AWP_ROOT182");
+            if (awpRoot != null &&
                 name == "MaterialDesignerAddIn")
             {
-                string assemblyPath = Path.Combine(awp_root191, "scdm\\Addins\\MaterialDesigner", name) + ".dll";
+                string assemblyPath = Path.Combine(awpRoot, "scdm\\Addins\\MaterialDesigner", name) + ".dll";
                 if (File.Exists(assemblyPath))
                 {
                     Trace.WriteLine("Loading from " + assemblyPath);
                     return Assembly.LoadFrom(assemblyPath);
                 }
             }
-            if (awp_root191 != null &&
+            if (awpRoot != null &&
                 name == "MelmedexSCPlugin.18.2")
             {
-                string assemblyPath = Path.Combine(awp_root191, "scdm\\Addins\\MELMEDEX 18.2", name) + ".dll";
+                string assemblyPath = Path.Combine(awpRoot, "scdm\\Addins\\MELMEDEX 18.2", name) + ".dll";
                 if (File.Exists(assemblyPath))
                 {
                     Trace.WriteLine("Loading from " + assemblyPath);
