@@ -1064,7 +1064,7 @@ namespace Melmedex.MaterialDesigner.Connector
                     {
                         foreach (SpaceClaim.Api.V17.Group group in window.Groups)
                         {
-                            if ((SP.Group)pair.First == group && group.TryGetDimensionValue(ref prmValue, ref prmType))
+                            if (pair.First == group && group.TryGetDimensionValue(ref prmValue, ref prmType))
                             {
                                 prmValue = prmValue * ConversionToUserUnits(window, prmType);
                                  // (WB2) > (SC)
