@@ -380,12 +380,12 @@ namespace Melmedex.MaterialDesigner.Connector
 
         void SaveDocument(string path)
         {
-            SP.WriteBlock.ExecuteTask("Save Changes", (SP.Task)(() =>
+            SP.WriteBlock.ExecuteTask("Save Changes", () =>
             {
                 string folder = Path.Combine(Path.GetDirectoryName(path), "otherDocs");
                 SetDocumentPaths(folder, doc.GetReferencedDocuments(true));
                 doc.SaveAs(path);
-            }));
+            });
             if (allowCallbacks)
                 callback.onFileSave(path);
             modified = false;
@@ -580,7 +580,7 @@ namespace Melmedex.MaterialDesigner.Connector
             SP.Units tempUnits = window == null ? null : window.Units;
             try
             {
-                SP.WriteBlock.ExecuteTask("Setting WB2 units to All new documents", (SP.Task)(() =>
+                SP.WriteBlock.ExecuteTask("Setting WB2 units to All new documents", () =>
                 {
                     if (unitSystemType == SP.UnitsSystemType.Metric)
                     {
@@ -592,7 +592,7 @@ namespace Melmedex.MaterialDesigner.Connector
                         MelmedexMethods.SetNewDocumentUnitsSystem(tempUnits, SP.UnitsSystemType.Imperial);
                         MelmedexMethods.SetNewDocumentImperialUnits(tempUnits, new SP.ImperialUnits(imperialLength, SP.ImperialMassUnit.slug, angleUnit));
                     }
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -609,7 +609,7 @@ namespace Melmedex.MaterialDesigner.Connector
             SP.Units tempUnits = window == null ? null : window.Units;
             try
             {
-                SP.WriteBlock.ExecuteTask("re-setting new document units", (SP.Task)(() =>
+                SP.WriteBlock.ExecuteTask("re-setting new document units", () =>
                 {
                     if (newDocUnitSystem == SP.UnitsSystemType.Metric)
                     {
@@ -621,7 +621,7 @@ namespace Melmedex.MaterialDesigner.Connector
                         MelmedexMethods.SetNewDocumentUnitsSystem(tempUnits, SP.UnitsSystemType.Imperial);
                         MelmedexMethods.SetNewDocumentImperialUnits(tempUnits, newDocImperialUnits);
                     }
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -689,7 +689,7 @@ namespace Melmedex.MaterialDesigner.Connector
         bool OpenDocument(string commandText, string path)
         {
             bool success = false;
-            SP.WriteBlock.ExecuteTask(commandText, (SP.Task)(() =>
+            SP.WriteBlock.ExecuteTask(commandText, () =>
             {
                 try
                 {
@@ -705,7 +705,7 @@ namespace Melmedex.MaterialDesigner.Connector
                 catch (InvalidOperationException)
                 {
                 }
-            }));
+            });
             if (success)
                 CleanWindow();
             return success;
@@ -722,13 +722,13 @@ namespace Melmedex.MaterialDesigner.Connector
         {
             try
             {
-                SP.WriteBlock.ExecuteTask("Getting WB2 options", (SP.Task)(() =>
+                SP.WriteBlock.ExecuteTask("Getting WB2 options", () =>
                 {
                     SP.Options uOptions = SP.Application.UserOptions;
                     if (uOptions == null)
                         return;
                     SP.Application.UserOptions = uOptions;
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -785,7 +785,7 @@ namespace Melmedex.MaterialDesigner.Connector
             }
             try
             {
-                SP.WriteBlock.ExecuteTask("Setting WB2 units", (SP.Task)(() =>
+                SP.WriteBlock.ExecuteTask("Setting WB2 units", () =>
                 {
                     if (unitSysTypeIsMetric)
                     {
@@ -797,7 +797,7 @@ namespace Melmedex.MaterialDesigner.Connector
                         ActiveDocument.Units.ActiveUnitsSystem = SP.UnitsSystemType.Imperial;
                         ActiveDocument.Units.ImperialUnits = new SP.ImperialUnits(imperialLength, SP.ImperialMassUnit.slug, scAngle);
                     }
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -956,10 +956,10 @@ namespace Melmedex.MaterialDesigner.Connector
                         return -1;
 
                     SP.Part part = window.Document.MainPart;
-                    SP.WriteBlock.ExecuteTask("Export Part", (SP.Task)(() =>
+                    SP.WriteBlock.ExecuteTask("Export Part", () =>
                     {
                         part.Export(type, strFileName, true, null);
-                    }));
+                    });
                 }
                 System.Diagnostics.Trace.WriteLine("Exporting2:  " + strFileName);
             }
@@ -1007,7 +1007,7 @@ namespace Melmedex.MaterialDesigner.Connector
             try
             {
                 Boolean done = false;
-                SpaceClaim.Api.V17.WriteBlock.ExecuteTask("Update Parameters", (SpaceClaim.Api.V17.Task)(() =>
+                SpaceClaim.Api.V17.WriteBlock.ExecuteTask("Update Parameters", () =>
                 {
                     SP.Window window = SP.Window.ActiveWindow;
                     _standardBodyStates = new Dictionary<IDesignBody, UpdateState>();
@@ -1085,7 +1085,7 @@ namespace Melmedex.MaterialDesigner.Connector
                     ApplyEnclosureAspects();
 
                     done = true;
-                }));
+                });
                 assignmentStatus = done;
             }
             finally
@@ -1356,11 +1356,11 @@ namespace Melmedex.MaterialDesigner.Connector
                 List<SP.Window> windowsToClose = SP.Window.AllWindows.Where(w => docsToClose.Contains(w.Document)).ToList();
                 if (windowsToClose.Count < SP.Window.AllWindows.Count)
                 {
-                    SP.WriteBlock.ExecuteTask("Close Workbench Document", (SP.Task)(() =>
+                    SP.WriteBlock.ExecuteTask("Close Workbench Document", () =>
                     {
                         foreach (SP.Window window in windowsToClose)
                             window.Delete();
-                    }));
+                    });
                     return;
                 }
                 else
