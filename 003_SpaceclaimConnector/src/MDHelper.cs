@@ -654,8 +654,8 @@ namespace Melmedex.MaterialDesigner.Connector
             ResetNewDocUnitSettings();
 
             if (!success)
-                return -1;
-            return 0;
+                return Result.Failure;
+            return Result.Success;
         }
 
         public int OpenSCDOC(string strSCDOCFile)
@@ -672,10 +672,10 @@ namespace Melmedex.MaterialDesigner.Connector
             else
             {
                 if (!OpenDocument("Open Document", strSCDOCFile))
-                    return -1;
+                    return Result.Failure;
                 modified = false;
             }
-            return 0;
+            return Result.Success;
         }
 
         void AttachToDocument(SP.Document doc)
@@ -865,16 +865,16 @@ namespace Melmedex.MaterialDesigner.Connector
                 {
                     if (!SP.Application.RunScript(strFileName))
                     {
-                        return -1;
+                        return Result.Failure;
                     }
                 }
             }
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine("Error running journal " + strFileName + ": " + ex.Message);
-                return -1;
+                return Result.Failure;
             }
-            return 0;
+            return Result.Success;
         }
         #endregion
 
@@ -931,7 +931,7 @@ namespace Melmedex.MaterialDesigner.Connector
         {
             System.Diagnostics.Trace.WriteLine("Entering Export:  " + strFileName);
             if (string.IsNullOrEmpty(strFileName))
-                return -1;
+                return Result.Failure;
             SP.Window window = SP.Window.ActiveWindow;
             System.Diagnostics.Trace.WriteLine("Exporting1:  " + strFileName);
             try
@@ -953,7 +953,7 @@ namespace Melmedex.MaterialDesigner.Connector
                     else if (strFileName.ToLower().EndsWith(".stp") || strFileName.ToLower().EndsWith(".step"))
                         type = SP.PartExportFormat.Step;
                     else
-                        return -1;
+                        return Result.Failure;
 
                     SP.Part part = window.Document.MainPart;
                     SP.WriteBlock.ExecuteTask("Export Part", () =>
@@ -966,9 +966,9 @@ namespace Melmedex.MaterialDesigner.Connector
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine("Error exporting " + strFileName + ": " + ex.Message);
-                return -1;
+                return Result.Failure;
             }
-            return 0;
+            return Result.Success;
         }
 
         public int SetSystemId(string strSystemId)
