@@ -1020,7 +1020,7 @@ namespace Melmedex.MaterialDesigner.Connector
                     if (part != null)
                         CacheBodyStates(part);
 
-                    List<SpaceClaim.Collections.Pair<SP.Group, double>> changedParamsWB1Unit =
+                    List<SpaceClaim.Collections.Pair<SP.Group, double>> changedParamsSCUnit =
                     new List<SpaceClaim.Collections.Pair<SP.Group, double>>();
 
                     double value = 0;
@@ -1032,14 +1032,14 @@ namespace Melmedex.MaterialDesigner.Connector
                         {
                             try
                             {
-                                double recordedConvFactor = 1;
+                                double valueInSCUnits = 1;
                                 if (!group.TryGetDimensionValue(ref value, ref type))
                                 {
                                     return;
                                 }
-                                recordedConvFactor = valueInUserInput / ConversionToUserUnits(window, type);  // >(WB2) (SC)
-                                changedParamsWB1Unit.Add(new SpaceClaim.Collections.Pair<SP.Group, double>(group, recordedConvFactor));
-                                group.SetDimensionValue(recordedConvFactor);   // >(WB2) (SC)
+                                valueInSCUnits = valueInUserInput / ConversionToUserUnits(window, type);  // >(WB2) (SC)
+                                changedParamsSCUnit.Add(new SpaceClaim.Collections.Pair<SP.Group, double>(group, valueInSCUnits));
+                                group.SetDimensionValue(valueInSCUnits);   // >(WB2) (SC)
                                 if (group.IsDeleted)     // bodies are deleted after budates in this iteration and group name is changed to null
                                 {
                                     return;
@@ -1060,7 +1060,7 @@ namespace Melmedex.MaterialDesigner.Connector
                     double prmValue = 0;
                     SP.DimensionType prmType = default(SP.DimensionType);
                     string errorMsg = null;
-                    foreach (var pair in changedParamsWB1Unit)
+                    foreach (var pair in changedParamsSCUnit)
                     {
                         foreach (SpaceClaim.Api.V17.Group group in window.Groups)
                         {
